@@ -137,6 +137,8 @@ namespace DradeDor.Quail
             get
             {
                 ActivityDesignerGlyphCollection glyphs = base.Glyphs;
+                if (BaseActivity.Id == BaseActivity.RunningId)
+                    glyphs.Add(new BreakDesignerGlyph());
                 return glyphs;
             }
         }

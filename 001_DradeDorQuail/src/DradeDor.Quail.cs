@@ -17,6 +17,7 @@ using System.Workflow.ComponentModel.Compiler;
 using System.Xml.Serialization;
 using System.Workflow.Activities;
 using System.Collections;
+using System.Collections.Generic;
 using System.Workflow.ComponentModel.Design;
 
 namespace DradeDor.Quail
@@ -269,7 +270,7 @@ namespace DradeDor.Quail
 			RuleParser parser = new RuleParser(validation);
 			// A syntax error in Rule throws here on the UI thread, and it reaches Execute only in
 			// blocking mode.
-			RuleActionCollection actions = parser.ParseActions(this.Rule);
+			List<RuleAction> actions = parser.ParseActions(this.Rule);
 			// Actions run in the order they appear in the rule text.
 			foreach (RuleAction action in actions)
 			{

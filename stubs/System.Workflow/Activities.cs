@@ -1,0 +1,24 @@
+// Stand-in for Windows Workflow Foundation 3 (System.Workflow.Activities): the sequential workflow, the
+// root activity of every Quail workflow, whose children the runtime runs in order.
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Workflow.ComponentModel;
+
+namespace System.Workflow.Activities
+{
+	public class SequenceActivity : CompositeActivity
+	{
+		public SequenceActivity() { }
+
+		public SequenceActivity(string name) : base(name) { }
+	}
+
+	[Designer(typeof(System.Workflow.ComponentModel.Design.SequentialWorkflowRootDesigner), typeof(IRootDesigner))]
+	public class SequentialWorkflowActivity : SequenceActivity
+	{
+		public SequentialWorkflowActivity() { }
+
+		public SequentialWorkflowActivity(string name) : base(name) { }
+	}
+}

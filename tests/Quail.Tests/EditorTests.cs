@@ -1,0 +1,313 @@
+// The "Selected Quail Activity" editor as the designer window shows it: Q15 favorites, Q17
+// auto-completion, Q18 the Simple Snapshot grid, and the stop glyph of a faulted step (Q13).
+using System;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Workflow.ComponentModel;
+using DradeDor.Quail;
+using Xunit;
+
+namespace Quail.Tests
+{
+    public class EditorForm : Form
+    {
+        public Button okButton = new Button { Name = "okButton", Text = "OK" };
+        public TextBox nameEdit = new TextBox { Name = "nameEdit", Text = "Eggs" };
+        public RadioButton choice = new RadioButton { Name = "choice" };
+
+        public EditorForm()
+        {
+            Name = "EditorForm";
+            ShowInTaskbar = false;
+            Controls.AddRange(new Control[] { okButton, nameEdit, choice });
+        }
+    }
+
+    public class EditorTests
+    {
+        const string Form = "FormName=\"EditorForm\" FormType=\"Quail.Tests.EditorForm, Quail.Tests\"";
+
+        // Opens a workflow holding the steps in the designer, selects the named one as a click on it
+        // does, and refreshes the editor's forms list (its Refresh menu).
+        static BaseActivityEditor Select(string steps, string stepName)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "editor_" + stepName + ".xoml");
+            File.WriteAllText(file,
+                "<SequentialWorkflowActivity x:Class=\"DradeDor.Quail.Workflow1\" x:Name=\"Workflow1\"" +
+                " xmlns:ns0=\"clr-namespace:DradeDor.Quail;Assembly=DradeDor.Quail\"" +
+                " xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"" +
+                " xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\">" + steps +
+                "</SequentialWorkflowActivity>");
+            Engine.RunDesigner(file);
+            Form dlg = Application.OpenForms.OfType<SnapshowsFlowDlg>().Single();
+            var designer = (WorkflowDesignerControl)dlg.Controls.Find("workflowDesigner", true)[0];
+            var host = (IDesignerHost)designer.GetService(typeof(IDesignerHost));
+            Activity step = ((CompositeActivity)host.RootComponent).Activities.Single(a => a.Name == stepName);
+            ((ISelectionService)designer.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { step });
+            var editor = (BaseActivityEditor)dlg.Controls.Find("activityEditor", true)[0];
+            Assert.Same(step, editor.Activity);
+            Find<ComboBox>(editor, "cbxForms").ContextMenuStrip.Items["refreshFormsToolStrip"].PerformClick();
+            return editor;
+        }
+
+        static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        static ToolStripItem MenuItem(ContextMenuStrip menu, string name)
+        {
+            return menu.Items.Find(name, true)[0];
+        }
+
+        static string[] TreeTexts(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n.Text }.Concat(TreeTexts(n.Nodes))).ToArray();
+        }
+
+        static string[] GridNames(PropertyGrid grid)
+        {
+            Console.Error.WriteLine("GRID: " + grid.SelectedObject);
+            return ((ICustomTypeDescriptor)grid.SelectedObject).GetProperties().Cast<PropertyDescriptor>().Select(p => p.Name).ToArray();
+        }
+
+        static GridItem[] GridItems(GridItem item)
+        {
+            return item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(GridItems(g))).ToArray();
+        }
+
+        static void SelectNode(TreeView tree, string text)
+        {
+            tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text.Contains(text));
+        }
+
+        static void SelectGridItem(PropertyGrid grid, string label)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            grid.SelectedGridItem = GridItems(root).First(g => g.Label == label);
+        }
+
+        // Opens the menu (its Opening handler sets the items' targets), clicks the item and closes it.
+        static void ClickMenu(ContextMenuStrip menu, string item)
+        {
+            menu.Show(0, 0);
+            MenuItem(menu, item).PerformClick();
+            menu.Close();
+        }
+
+        static StringCollection Setting(string name)
+        {
+            Type settings = typeof(Engine).Assembly.GetType("DradeDor.Quail.Properties.Settings");
+            object instance = settings.GetProperty("Default").GetValue(null, null);
+            return (StringCollection)settings.GetProperty(name).GetValue(instance, null);
+        }
+
+        static void Invoke(object target, string method, params object[] args)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        [Fact]
+        public void Q15_FavoriteClassesFilterTheTree()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new EditorForm())
+                {
+                    form.Show();
+                    BaseActivityEditor editor = Select("<ns0:SnapshotActivity x:Name=\"q15\" " + Form + " />", "q15");
+                    TreeView tree = Find<TreeView>(editor, "trOvjects");
+                    ToolStripItem favoriteControls = MenuItem(tree.ContextMenuStrip, "favoriteControlsToolStripMenuItem");
+
+                    // Favorite Controls Only is on: the button and text box show, the radio button does not.
+                    string[] texts = TreeTexts(tree.Nodes);
+                    Console.Error.WriteLine("TREE: " + string.Join(" | ", texts) + " combo " + Find<ComboBox>(editor, "cbxForms").Items.Count + " sel " + Find<ComboBox>(editor, "cbxForms").SelectedItem);
+                    Assert.Contains(texts, t => t.Contains("(this.okButton)"));
+                    Assert.Contains(texts, t => t.Contains("(this.nameEdit)"));
+                    Assert.DoesNotContain(texts, t => t.Contains("this.choice"));
+                    favoriteControls.PerformClick();
+                    Assert.Contains(TreeTexts(tree.Nodes), t => t.Contains("(this.choice)"));
+                    try
+                    {
+                        // Add RadioButton from the tree's menu: with the filter back on it shows; removed, it goes.
+                        SelectNode(tree, "(this.choice)");
+                        ClickMenu(tree.ContextMenuStrip, "addFavoriteClassMenuItem");
+                        favoriteControls.PerformClick();
+                        Assert.Contains(TreeTexts(tree.Nodes), t => t.Contains("(this.choice)"));
+                        SelectNode(tree, "(this.choice)");
+                        ClickMenu(tree.ContextMenuStrip, "removeFavoriteClassMenuItem");
+                        Assert.DoesNotContain(TreeTexts(tree.Nodes), t => t.Contains("this.choice"));
+                    }
+                    finally
+                    {
+                        Setting("FavoriteClasses").Remove("System.Windows.Forms.RadioButton");
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void Q15_FavoritePropertiesFilterTheGrid()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new EditorForm())
+                {
+                    form.Show();
+                    BaseActivityEditor editor = Select("<ns0:SnapshotActivity x:Name=\"q15p\" " + Form + " />", "q15p");
+                    TreeView tree = Find<TreeView>(editor, "trOvjects");
+                    PropertyGrid grid = Find<PropertyGrid>(editor, "grdControlProperty");
+                    ToolStripItem favoriteProperties = MenuItem(grid.ContextMenuStrip, "favoritePropertiesOnlyToolStripMenuItem");
+
+                    // Favorite Properties & Methods Only is on: the button shows the favorites it has.
+                    SelectNode(tree, "(this.okButton)");
+                    Assert.Equal(new[] { "Enabled", "PerformClick", "Text", "Visible" }, GridNames(grid).OrderBy(n => n));
+                    favoriteProperties.PerformClick();
+                    SelectNode(tree, "(this.okButton)");
+                    Assert.Contains("BackColor", GridNames(grid));
+                    try
+                    {
+                        // Add BackColor from the grid's menu: with the filter back on it shows; removed, it goes.
+                        SelectGridItem(grid, "BackColor");
+                        ClickMenu(grid.ContextMenuStrip, "asPropertyToolStripMenuItem");
+                        favoriteProperties.PerformClick();
+                        SelectNode(tree, "(this.okButton)");
+                        Assert.Contains("BackColor", GridNames(grid));
+                        SelectGridItem(grid, "BackColor");
+                        ClickMenu(grid.ContextMenuStrip, "asPropertyToolStripMenuItem1");
+                        tree.SelectedNode = tree.Nodes[0];
+                        SelectNode(tree, "(this.okButton)");
+                        Assert.DoesNotContain("BackColor", GridNames(grid));
+                    }
+                    finally
+                    {
+                        Setting("FavoriteProperties").Remove("BackColor");
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void Q17_DotOffersTheMembersAndEnterPutsTheChosenOneIn()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new EditorForm())
+                {
+                    form.Show();
+                    BaseActivityEditor editor = Select("<ns0:SnapshotActivity x:Name=\"q17\" " + Form + " />", "q17");
+                    CodeTextEditor box = editor.txtExpresstion;
+                    box.Text = "this.nameEdit";
+                    box.Select(box.Text.Length, 0);
+                    Invoke(box, "OnKeyPress", new KeyPressEventArgs('.'));
+
+                    ListBox list = box.FindForm().Controls.OfType<ListBox>().Single(l => l.Visible);
+                    Assert.Contains("Text", list.Items.Cast<string>());
+                    Assert.Contains("PasswordChar", list.Items.Cast<string>());
+                    list.SelectedItem = "Text";
+                    Invoke(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+                    Assert.False(list.Visible);
+                    Assert.Equal("this.nameEdit.Text", box.Text);
+
+                    // Escape closes the list and leaves the text as typed.
+                    Invoke(box, "OnKeyPress", new KeyPressEventArgs('.'));
+                    Assert.True(list.Visible);
+                    Invoke(list, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                    Assert.False(list.Visible);
+                    Assert.Equal("this.nameEdit.Text.", box.Text);
+                }
+            });
+        }
+
+        [Fact]
+        public void Q17_DotWithoutAChosenFormOffersNothing()
+        {
+            Ui.Run(() =>
+            {
+                BaseActivityEditor editor = Select("<ns0:SnapshotActivity x:Name=\"q17n\" FormName=\"NoSuchForm\" />", "q17n");
+                CodeTextEditor box = editor.txtExpresstion;
+                box.Text = "this";
+                box.Select(4, 0);
+                Invoke(box, "OnKeyPress", new KeyPressEventArgs('.'));
+                Assert.Equal("this.", box.Text);
+                Assert.DoesNotContain(box.FindForm().Controls.OfType<ListBox>(), l => l.Visible);
+            });
+        }
+
+        [Fact]
+        public void Q18_SimpleSnapshotGridChangesOperationDeletesAndSorts()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new EditorForm())
+                {
+                    form.Show();
+                    BaseActivityEditor editor = Select(
+                        "<ns0:SimpleSnapshotActivity x:Name=\"q18\" " + Form + "><ns0:SimpleSnapshotActivity.Conditions>" +
+                        "<ns0:SnapshotCondition ControlName=\"this.okButton\" PropertyName=\"Text\" Value=\"&quot;OK&quot;\" ConditionType=\"=\" />" +
+                        "<ns0:SnapshotCondition ControlName=\"this.nameEdit\" PropertyName=\"Text\" Value=\"&quot;Eggs&quot;\" ConditionType=\"=\" />" +
+                        "<ns0:SnapshotCondition ControlName=\"this.choice\" PropertyName=\"Checked\" Value=\"false\" ConditionType=\"=\" />" +
+                        "</ns0:SimpleSnapshotActivity.Conditions></ns0:SimpleSnapshotActivity>", "q18");
+                    var step = (SimpleSnapshotActivity)editor.Activity;
+                    DataGridView grid = Find<DataGridView>(editor, "grdConditions");
+                    Assert.True(grid.Visible);
+                    Assert.Equal(3, grid.Rows.Count);
+
+                    // Operation: the first row's "=" becomes "!=", and the step's condition follows.
+                    grid.Rows[0].Cells["ConditionType"].Value = "!=";
+                    Assert.Equal("!=", step.Conditions[0].ConditionType);
+                    Assert.StartsWith("(this.okButton.Text != \"OK\") && ", step.Condition);
+
+                    // Sort by Control Name: a click on the column's header orders the rows.
+                    DataGridViewColumn column = grid.Columns["controlNameDataGridViewTextBoxColumn"];
+                    Invoke(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(column.Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                    Assert.Equal(new[] { "this.choice", "this.nameEdit", "this.okButton" }, step.Conditions.Select(c => c.ControlName));
+                    Assert.Equal("this.choice", grid.Rows[0].Cells[column.Index].Value);
+                    Invoke(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(column.Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                    Assert.Equal("this.okButton", step.Conditions[0].ControlName);
+
+                    // Delete Condition removes the selected row's condition from the step.
+                    grid.ClearSelection();
+                    grid.Rows[1].Selected = true;
+                    grid.RowTemplate.ContextMenuStrip.Items["miDeleteGridRecord"].PerformClick();
+                    Assert.Equal(new[] { "this.okButton", "this.choice" }, step.Conditions.Select(c => c.ControlName));
+                    Assert.Equal(2, grid.Rows.Count);
+                }
+            });
+        }
+
+        [Fact]
+        public void Q13_AFaultedStepShowsTheStopGlyph()
+        {
+            Ui.Run(() =>
+            {
+                BaseActivityEditor editor = Select("<ns0:ActionActivity x:Name=\"q13g\" FormName=\"NoSuchForm\"" +
+                    " FormType=\"System.Windows.Forms.Form, System.Windows.Forms\" Rule=\"this.Text = &quot;x&quot;\" />", "q13g");
+                Form dlg = editor.FindForm();
+                var designer = (WorkflowDesignerControl)dlg.Controls.Find("workflowDesigner", true)[0];
+                var host = (IDesignerHost)designer.GetService(typeof(IDesignerHost));
+                object stepDesigner = host.GetDesigner(editor.Activity);
+                PropertyInfo glyphs = stepDesigner.GetType().GetProperty("Glyphs", BindingFlags.Instance | BindingFlags.NonPublic);
+                Func<bool> stopShown = () => ((System.Collections.IEnumerable)glyphs.GetValue(stepDesigner, null)).Cast<object>().Any(g => g.GetType().Name == "BreakDesignerGlyph");
+                Assert.False(stopShown());
+                ((SnapshowsFlowDlg)dlg).RunWorkflow();
+                Assert.True(Ui.WaitFor(stopShown));
+            });
+        }
+
+        [Fact]
+        public void EmptyNamesAreRefusedWithTheResourceMessage()
+        {
+            var e = Assert.Throws<ArgumentException>(() => new ControlTreeNode("okButton", "", "this.okButton", null));
+            Assert.StartsWith("The value of propertyName must not be an empty string.", e.Message);
+            Assert.Throws<ArgumentNullException>(() => new ControlTreeNode(null, "okButton", "this.okButton", null));
+        }
+    }
+}
