@@ -70,10 +70,19 @@ namespace Quail.Tests
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n.Text }.Concat(TreeTexts(n.Nodes))).ToArray();
         }
 
+        // The names of the grid's top-level properties and methods.
         static string[] GridNames(PropertyGrid grid)
         {
-            Console.Error.WriteLine("GRID: " + grid.SelectedObject);
-            return ((ICustomTypeDescriptor)grid.SelectedObject).GetProperties().Cast<PropertyDescriptor>().Select(p => p.Name).ToArray();
+            return GridItems(Root(grid)).Where(g => g.PropertyDescriptor != null && g.Parent.PropertyDescriptor == null)
+                .Select(g => g.PropertyDescriptor.Name).ToArray();
+        }
+
+        static GridItem Root(PropertyGrid grid)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return root;
         }
 
         static GridItem[] GridItems(GridItem item)
@@ -88,10 +97,7 @@ namespace Quail.Tests
 
         static void SelectGridItem(PropertyGrid grid, string label)
         {
-            GridItem root = grid.SelectedGridItem;
-            while (root.Parent != null)
-                root = root.Parent;
-            grid.SelectedGridItem = GridItems(root).First(g => g.Label == label);
+            grid.SelectedGridItem = GridItems(Root(grid)).First(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == label);
         }
 
         // Opens the menu (its Opening handler sets the items' targets), clicks the item and closes it.
