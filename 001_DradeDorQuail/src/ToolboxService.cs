@@ -27,7 +27,7 @@ namespace DradeDor.Quail
                 ToolboxItemAttribute attribute = (ToolboxItemAttribute)TypeDescriptor.GetAttributes(type)[typeof(ToolboxItemAttribute)];
                 ToolboxItem item = (ToolboxItem)Activator.CreateInstance(attribute.ToolboxItemType);
                 item.Initialize(type);
-                // Mono finds no ToolboxBitmap resource of a type outside a namespace (resfinder): blank then
+                // blank when the ToolboxBitmap is not found (Mono prefixes "." to a namespace-less type's resource)
                 this.SmallImageList.Images.Add(item.Bitmap ?? new Bitmap(16, 16));
                 this.Items.Add(new ListViewItem(item.DisplayName, this.Items.Count)).Tag = item;
             }

@@ -92,7 +92,7 @@ namespace DradeDor.Quail
         /// </summary>
         public override void Flush()
         {
-            Modified = true;
+            //XX Modified = true;
             base.Flush();
         }
 

@@ -71,6 +71,11 @@ namespace System.Workflow.ComponentModel.Design
 			get { return new ActivityDesignerGlyphCollection(); }
 		}
 
+		internal ActivityDesignerGlyphCollection GlyphCollection
+		{
+			get { return Glyphs; }
+		}
+
 		public WorkflowView ParentView
 		{
 			get { return GetService(typeof(WorkflowView)) as WorkflowView; }

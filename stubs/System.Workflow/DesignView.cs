@@ -44,6 +44,7 @@ namespace System.Workflow.ComponentModel.Design
 			ISelectionService selection = GetService(typeof(ISelectionService)) as ISelectionService;
 			if (selection != null)
 				selection.SelectionChanged += OnSelectionChanged;
+			Application.Idle += OnApplicationIdle;
 		}
 
 		public HScrollBar HScrollBar
@@ -60,6 +61,12 @@ namespace System.Workflow.ComponentModel.Design
 		public new object GetService(Type serviceType)
 		{
 			return serviceProvider.GetService(serviceType);
+		}
+
+		/// <summary>Validates the view's controls (Mono's ContainerControl.Validate only prints that it is not implemented).</summary>
+		public new bool Validate()
+		{
+			return ValidateChildren();
 		}
 
 		SequentialWorkflowRootDesigner RootDesigner
@@ -187,10 +194,29 @@ namespace System.Workflow.ComponentModel.Design
 			Invalidate();
 		}
 
+		/// <summary>
+		/// Glyphs change without a component change (a step that faulted in a run shows a stop glyph),
+		/// so once the queued messages are handled the view repaints if any step's glyphs changed.
+		/// </summary>
+		void OnApplicationIdle(object sender, EventArgs e)
+		{
+			SequentialWorkflowRootDesigner root = RootDesigner;
+			if (root == null)
+				return;
+			string glyphs = string.Join(",", root.StepDesigners.ConvertAll(step => step.GlyphCollection.Count.ToString()).ToArray());
+			if (glyphs != shownGlyphs)
+			{
+				shownGlyphs = glyphs;
+				Invalidate();
+			}
+		}
+		string shownGlyphs;
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
+				Application.Idle -= OnApplicationIdle;
 				IComponentChangeService changes = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 				if (changes != null)
 				{

@@ -69,7 +69,9 @@ namespace Quail.Tests
             {
                 Engine.RunDesigner();
                 ((ToolStrip)Dialog().Controls.Find("toolStrip", true)[0]).Items["btnNew"].PerformClick();
-                ListView toolbox = (ListView)Dialog().Controls.Find("pgeActivities", true)[0].Controls[0];
+                TabPage activities = (TabPage)Dialog().Controls.Find("pgeActivities", true)[0];
+                ((TabControl)activities.Parent).SelectedTab = activities;   // the user opens the Activities tab
+                ListView toolbox = (ListView)activities.Controls[0];
                 foreach (int index in new[] { 0, 1, 2, 3, 0 })
                 {
                     toolbox.SelectedIndices.Clear();

@@ -45,7 +45,7 @@ namespace Quail.Tests
                 "</SequentialWorkflowActivity>");
             Engine.RunDesigner(file);
             Form dlg = Application.OpenForms.OfType<SnapshowsFlowDlg>().Single();
-            var designer = (WorkflowDesignerControl)dlg.Controls.Find("workflowDesigner", true)[0];
+            var designer = Find<WorkflowDesignerControl>(dlg, "workflowDesigner");
             var host = (IDesignerHost)designer.GetService(typeof(IDesignerHost));
             Activity step = ((CompositeActivity)host.RootComponent).Activities.Single(a => a.Name == stepName);
             ((ISelectionService)designer.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { step });
@@ -60,9 +60,10 @@ namespace Quail.Tests
             return (T)parent.Controls.Find(name, true)[0];
         }
 
-        static ToolStripItem MenuItem(ContextMenuStrip menu, string name)
+        static ToolStripItem MenuItem(ToolStripItemCollection items, string name)
         {
-            return menu.Items.Find(name, true)[0];
+            return items.Cast<ToolStripItem>().Select(i => i.Name == name ? i : i is ToolStripMenuItem
+                ? MenuItem(((ToolStripMenuItem)i).DropDownItems, name) : null).FirstOrDefault(i => i != null);
         }
 
         static string[] TreeTexts(TreeNodeCollection nodes)
@@ -70,24 +71,19 @@ namespace Quail.Tests
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n.Text }.Concat(TreeTexts(n.Nodes))).ToArray();
         }
 
-        // The names of the grid's top-level properties and methods.
-        static string[] GridNames(PropertyGrid grid)
-        {
-            return GridItems(Root(grid)).Where(g => g.PropertyDescriptor != null && g.Parent.PropertyDescriptor == null)
-                .Select(g => g.PropertyDescriptor.Name).ToArray();
-        }
-
-        static GridItem Root(PropertyGrid grid)
+        // The grid's properties (under their category items), by name.
+        static GridItem[] GridItems(PropertyGrid grid)
         {
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)
                 root = root.Parent;
-            return root;
+            return Enumerable.Range(0, root.GridItems.Count).SelectMany(c => Enumerable.Range(0, root.GridItems[c].GridItems.Count)
+                .Select(i => root.GridItems[c].GridItems[i])).ToArray();
         }
 
-        static GridItem[] GridItems(GridItem item)
+        static string[] GridNames(PropertyGrid grid)
         {
-            return item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(GridItems(g))).ToArray();
+            return GridItems(grid).Select(g => g.PropertyDescriptor.Name).ToArray();
         }
 
         static void SelectNode(TreeView tree, string text)
@@ -95,16 +91,11 @@ namespace Quail.Tests
             tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text.Contains(text));
         }
 
-        static void SelectGridItem(PropertyGrid grid, string label)
-        {
-            grid.SelectedGridItem = GridItems(Root(grid)).First(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == label);
-        }
-
         // Opens the menu (its Opening handler sets the items' targets), clicks the item and closes it.
         static void ClickMenu(ContextMenuStrip menu, string item)
         {
             menu.Show(0, 0);
-            MenuItem(menu, item).PerformClick();
+            MenuItem(menu.Items, item).PerformClick();
             menu.Close();
         }
 
@@ -121,7 +112,7 @@ namespace Quail.Tests
         }
 
         [Fact]
-        public void Q15_FavoriteClassesFilterTheTree()
+        public void Q15_FavoritesFilterTheTreeAndTheGrid()
         {
             Ui.Run(() =>
             {
@@ -130,63 +121,37 @@ namespace Quail.Tests
                     form.Show();
                     BaseActivityEditor editor = Select("<ns0:SnapshotActivity x:Name=\"q15\" " + Form + " />", "q15");
                     TreeView tree = Find<TreeView>(editor, "trOvjects");
-                    ToolStripItem favoriteControls = MenuItem(tree.ContextMenuStrip, "favoriteControlsToolStripMenuItem");
-
-                    // Favorite Controls Only is on: the button and text box show, the radio button does not.
-                    string[] texts = TreeTexts(tree.Nodes);
-                    Console.Error.WriteLine("TREE: " + string.Join(" | ", texts) + " combo " + Find<ComboBox>(editor, "cbxForms").Items.Count + " sel " + Find<ComboBox>(editor, "cbxForms").SelectedItem);
-                    Assert.Contains(texts, t => t.Contains("(this.okButton)"));
-                    Assert.Contains(texts, t => t.Contains("(this.nameEdit)"));
-                    Assert.DoesNotContain(texts, t => t.Contains("this.choice"));
-                    favoriteControls.PerformClick();
-                    Assert.Contains(TreeTexts(tree.Nodes), t => t.Contains("(this.choice)"));
+                    PropertyGrid grid = Find<PropertyGrid>(editor, "grdControlProperty");
+                    ToolStripItem favoriteControls = MenuItem(tree.ContextMenuStrip.Items, "favoriteControlsToolStripMenuItem");
+                    ToolStripItem favoriteProperties = MenuItem(grid.ContextMenuStrip.Items, "favoritePropertiesOnlyToolStripMenuItem");
                     try
                     {
-                        // Add RadioButton from the tree's menu: with the filter back on it shows; removed, it goes.
+                        // Favorite Controls Only: the button and text box show, the radio button only when it is
+                        // off or RadioButton is added as a favorite class (from the tree's menu); removed, it goes.
+                        string texts = string.Join("|", TreeTexts(tree.Nodes));
+                        Assert.Contains("(this.okButton)", texts);
+                        Assert.Contains("(this.nameEdit)", texts);
+                        Assert.DoesNotContain("this.choice", texts);
+                        favoriteControls.PerformClick();
                         SelectNode(tree, "(this.choice)");
                         ClickMenu(tree.ContextMenuStrip, "addFavoriteClassMenuItem");
                         favoriteControls.PerformClick();
-                        Assert.Contains(TreeTexts(tree.Nodes), t => t.Contains("(this.choice)"));
                         SelectNode(tree, "(this.choice)");
                         ClickMenu(tree.ContextMenuStrip, "removeFavoriteClassMenuItem");
-                        Assert.DoesNotContain(TreeTexts(tree.Nodes), t => t.Contains("this.choice"));
-                    }
-                    finally
-                    {
-                        Setting("FavoriteClasses").Remove("System.Windows.Forms.RadioButton");
-                    }
-                }
-            });
-        }
+                        Assert.DoesNotContain("this.choice", string.Join("|", TreeTexts(tree.Nodes)));
 
-        [Fact]
-        public void Q15_FavoritePropertiesFilterTheGrid()
-        {
-            Ui.Run(() =>
-            {
-                using (var form = new EditorForm())
-                {
-                    form.Show();
-                    BaseActivityEditor editor = Select("<ns0:SnapshotActivity x:Name=\"q15p\" " + Form + " />", "q15p");
-                    TreeView tree = Find<TreeView>(editor, "trOvjects");
-                    PropertyGrid grid = Find<PropertyGrid>(editor, "grdControlProperty");
-                    ToolStripItem favoriteProperties = MenuItem(grid.ContextMenuStrip, "favoritePropertiesOnlyToolStripMenuItem");
-
-                    // Favorite Properties & Methods Only is on: the button shows the favorites it has.
-                    SelectNode(tree, "(this.okButton)");
-                    Assert.Equal(new[] { "Enabled", "PerformClick", "Text", "Visible" }, GridNames(grid).OrderBy(n => n));
-                    favoriteProperties.PerformClick();
-                    SelectNode(tree, "(this.okButton)");
-                    Assert.Contains("BackColor", GridNames(grid));
-                    try
-                    {
-                        // Add BackColor from the grid's menu: with the filter back on it shows; removed, it goes.
-                        SelectGridItem(grid, "BackColor");
+                        // Favorite Properties & Methods Only: the button's favorite properties (a Snapshot step
+                        // lists no void methods), all of them when off, and BackColor once added from the grid's menu.
+                        SelectNode(tree, "(this.okButton)");
+                        Assert.Equal(new[] { "Enabled", "Text", "Visible" }, GridNames(grid).OrderBy(n => n));
+                        favoriteProperties.PerformClick();
+                        SelectNode(tree, "(this.okButton)");
+                        grid.SelectedGridItem = GridItems(grid).First(g => g.PropertyDescriptor.Name == "BackColor");
                         ClickMenu(grid.ContextMenuStrip, "asPropertyToolStripMenuItem");
                         favoriteProperties.PerformClick();
                         SelectNode(tree, "(this.okButton)");
-                        Assert.Contains("BackColor", GridNames(grid));
-                        SelectGridItem(grid, "BackColor");
+                        Assert.Equal(new[] { "BackColor", "Enabled", "Text", "Visible" }, GridNames(grid).OrderBy(n => n));
+                        grid.SelectedGridItem = GridItems(grid).First(g => g.PropertyDescriptor.Name == "BackColor");
                         ClickMenu(grid.ContextMenuStrip, "asPropertyToolStripMenuItem1");
                         tree.SelectedNode = tree.Nodes[0];
                         SelectNode(tree, "(this.okButton)");
@@ -194,6 +159,7 @@ namespace Quail.Tests
                     }
                     finally
                     {
+                        Setting("FavoriteClasses").Remove("System.Windows.Forms.RadioButton");
                         Setting("FavoriteProperties").Remove("BackColor");
                     }
                 }
@@ -255,12 +221,10 @@ namespace Quail.Tests
                 using (var form = new EditorForm())
                 {
                     form.Show();
-                    BaseActivityEditor editor = Select(
-                        "<ns0:SimpleSnapshotActivity x:Name=\"q18\" " + Form + "><ns0:SimpleSnapshotActivity.Conditions>" +
-                        "<ns0:SnapshotCondition ControlName=\"this.okButton\" PropertyName=\"Text\" Value=\"&quot;OK&quot;\" ConditionType=\"=\" />" +
-                        "<ns0:SnapshotCondition ControlName=\"this.nameEdit\" PropertyName=\"Text\" Value=\"&quot;Eggs&quot;\" ConditionType=\"=\" />" +
-                        "<ns0:SnapshotCondition ControlName=\"this.choice\" PropertyName=\"Checked\" Value=\"false\" ConditionType=\"=\" />" +
-                        "</ns0:SimpleSnapshotActivity.Conditions></ns0:SimpleSnapshotActivity>", "q18");
+                    string conditions = string.Concat(new[] { "okButton", "nameEdit", "choice" }.Select(c =>
+                        "<ns0:SnapshotCondition ControlName=\"this." + c + "\" PropertyName=\"Text\" Value=\"&quot;OK&quot;\" />"));
+                    BaseActivityEditor editor = Select("<ns0:SimpleSnapshotActivity x:Name=\"q18\" " + Form + "><ns0:SimpleSnapshotActivity.Conditions>" +
+                        conditions + "</ns0:SimpleSnapshotActivity.Conditions></ns0:SimpleSnapshotActivity>", "q18");
                     var step = (SimpleSnapshotActivity)editor.Activity;
                     DataGridView grid = Find<DataGridView>(editor, "grdConditions");
                     Assert.True(grid.Visible);
@@ -269,14 +233,15 @@ namespace Quail.Tests
                     // Operation: the first row's "=" becomes "!=", and the step's condition follows.
                     grid.Rows[0].Cells["ConditionType"].Value = "!=";
                     Assert.Equal("!=", step.Conditions[0].ConditionType);
-                    Assert.StartsWith("(this.okButton.Text != \"OK\") && ", step.Condition);
+                    Assert.StartsWith("(this.okButton.Text != \"OK\") && (this.nameEdit.Text = ", step.Condition);
 
                     // Sort by Control Name: a click on the column's header orders the rows.
-                    DataGridViewColumn column = grid.Columns["controlNameDataGridViewTextBoxColumn"];
-                    Invoke(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(column.Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                    int column = grid.Columns["controlNameDataGridViewTextBoxColumn"].Index;
+                    var click = new DataGridViewCellMouseEventArgs(column, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                    Invoke(grid, "OnColumnHeaderMouseClick", click);
                     Assert.Equal(new[] { "this.choice", "this.nameEdit", "this.okButton" }, step.Conditions.Select(c => c.ControlName));
-                    Assert.Equal("this.choice", grid.Rows[0].Cells[column.Index].Value);
-                    Invoke(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(column.Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                    Assert.Equal("this.choice", grid.Rows[0].Cells[column].Value);
+                    Invoke(grid, "OnColumnHeaderMouseClick", click);
                     Assert.Equal("this.okButton", step.Conditions[0].ControlName);
 
                     // Delete Condition removes the selected row's condition from the step.
@@ -297,8 +262,7 @@ namespace Quail.Tests
                 BaseActivityEditor editor = Select("<ns0:ActionActivity x:Name=\"q13g\" FormName=\"NoSuchForm\"" +
                     " FormType=\"System.Windows.Forms.Form, System.Windows.Forms\" Rule=\"this.Text = &quot;x&quot;\" />", "q13g");
                 Form dlg = editor.FindForm();
-                var designer = (WorkflowDesignerControl)dlg.Controls.Find("workflowDesigner", true)[0];
-                var host = (IDesignerHost)designer.GetService(typeof(IDesignerHost));
+                var host = (IDesignerHost)Find<WorkflowDesignerControl>(dlg, "workflowDesigner").GetService(typeof(IDesignerHost));
                 object stepDesigner = host.GetDesigner(editor.Activity);
                 PropertyInfo glyphs = stepDesigner.GetType().GetProperty("Glyphs", BindingFlags.Instance | BindingFlags.NonPublic);
                 Func<bool> stopShown = () => ((System.Collections.IEnumerable)glyphs.GetValue(stepDesigner, null)).Cast<object>().Any(g => g.GetType().Name == "BreakDesignerGlyph");

@@ -166,8 +166,7 @@ namespace Quail.Tests
                 ListView log = (ListView)designer.Controls.Find("lstLogs", true)[0];
                 System.Func<string, bool> passed = step => log.Items.Cast<ListViewItem>().Any(i =>
                     i.SubItems.Count > 1 && i.SubItems[1].Text == step && i.ImageIndex == 2);
-                Ui.WaitFor(() => passed("Workflow"));
-                System.IO.File.WriteAllText("/tmp/egg/log.txt", string.Join("\n", log.Items.Cast<ListViewItem>().Select(i => i.ImageIndex + ":" + string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)))));
+                Assert.True(Ui.WaitFor(() => passed("Workflow")));
                 Assert.True(passed("snapshotActivity1") && passed("simpleSnapshotActivity1"));
                 Assert.Equal("0:00:00:01", Get<Label>(egg, "timerLabel").Text);
             });

@@ -128,7 +128,7 @@ namespace Quail.Tests
                     ((SnapshotActivity)Workflow().Activities[0]).Condition = "this.Text == \"L\"";
                     Dialog().RunWorkflow();
                     ListView log = (ListView)Dialog().Controls.Find("lstLogs", true)[0];
-                    Assert.True(Ui.WaitFor(() => log.Items.Cast<ListViewItem>().Any(i => i.SubItems.Count > 1 && i.SubItems[1].Text == "Workflow")));
+                    Assert.True(Ui.WaitFor(() => log.Items.Cast<ListViewItem>().Any(i => i.SubItems.Count > 1 && i.SubItems[1].Text == "Workflow" && i.ImageIndex >= 0)));
                     Assert.Contains(log.Items.Cast<ListViewItem>(), i => i.SubItems[1].Text == "edited" && i.ImageIndex == 2);
                 }
                 finally

@@ -12,6 +12,7 @@ namespace Quail.Tests
     static class Ui
     {
         static Form pump;
+        static readonly System.IO.TextWriter output = Console.Out;
 
         static Ui()
         {
@@ -37,6 +38,8 @@ namespace Quail.Tests
         {
             Exception error = null;
             pump.Invoke(new MethodInvoker(() => { try { body(); } catch (Exception e) { error = e; } }));
+            // A Quail run points Console at its log; the runner's own output goes back to the terminal.
+            Console.SetOut(output);
             if (error != null)
                 throw new Exception(error.Message, error);
         }
