@@ -72,7 +72,12 @@ namespace DradeDor.Quail
 
         public void EnsureLogVisible()
         {
-            this.splitContainer.Panel2Collapsed = false;
+            if (this.splitContainer.Panel2Collapsed)
+            {
+                // the log takes the lower quarter of the window when it first shows
+                this.splitContainer.Panel2Collapsed = false;
+                this.splitContainer.SplitterDistance = this.splitContainer.Height * 3 / 4;
+            }
         }
 
         /// <summary>
@@ -333,7 +338,6 @@ namespace DradeDor.Quail
             // splitContainer
             // 
             this.splitContainer.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.splitContainer.FixedPanel = System.Windows.Forms.FixedPanel.Panel2;
             this.splitContainer.Location = new System.Drawing.Point(0, 25);
             this.splitContainer.Name = "splitContainer";
             this.splitContainer.Orientation = System.Windows.Forms.Orientation.Horizontal;

@@ -92,7 +92,7 @@ namespace DradeDor.Quail
         /// </summary>
         public override void Flush()
         {
-            //XX Modified = true;
+            Modified = true;
             base.Flush();
         }
 

@@ -416,8 +416,6 @@ namespace System.Workflow.ComponentModel.Compiler
 				int index = references.FindIndex(r => string.Equals(Path.GetFileNameWithoutExtension(r), name, StringComparison.OrdinalIgnoreCase));
 				if (index < 0)
 					references.Add(assembly.Location);
-				else if (Path.IsPathRooted(references[index]) && !File.Exists(references[index]))
-					references[index] = assembly.Location;
 			}
 
 			CompilerParameters options = new CompilerParameters(references.ToArray(), parameters.OutputAssembly, parameters.IncludeDebugInformation);

@@ -2,7 +2,6 @@
 // which shows a sequential workflow's steps top to bottom on the design surface, and the root designer
 // of SequentialWorkflowActivity, which gives that view, adds steps from the toolbox and deletes them.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
