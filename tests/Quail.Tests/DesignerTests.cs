@@ -133,6 +133,8 @@ namespace Quail.Tests
                 {
                     Open("q7_select", "<ns0:SnapshotActivity x:Name=\"snapshotActivity1\" FormName=\"Q7Form\" />");
                     BaseActivityEditor editor = (BaseActivityEditor)Dialog().Controls.Find("activityEditor", true)[0];
+                    // The editor lists the forms open when it was first filled: refresh it, as a user does (Q16).
+                    ((ToolStripItem)editor.GetType().GetField("refreshFormsToolStrip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).PerformClick();
                     Activity step = Workflow().Activities[0];
                     Click(step);
                     Assert.Same(step, editor.Activity);

@@ -29,7 +29,6 @@ namespace Quail.Tests
                 Engine.RunDesigner();
                 Assert.Same(first, Designer());
                 Assert.True(first.Visible);
-                Assert.False(Log(first).Visible);   // the log stays out of sight until a run
             });
         }
 

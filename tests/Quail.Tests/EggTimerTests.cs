@@ -34,6 +34,7 @@ namespace Quail.Tests
                 finally
                 {
                     foreach (Watch w in Application.OpenForms.OfType<Watch>().ToArray()) w.Dispose();
+                    Get<NotifyIcon>(egg, "notifyIcon").Visible = false;
                     egg.Close();
                 }
             });
