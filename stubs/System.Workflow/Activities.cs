@@ -7,18 +7,9 @@ using System.Workflow.ComponentModel;
 
 namespace System.Workflow.Activities
 {
-	public class SequenceActivity : CompositeActivity
-	{
-		public SequenceActivity() { }
-
-		public SequenceActivity(string name) : base(name) { }
-	}
-
 	[Designer(typeof(System.Workflow.ComponentModel.Design.SequentialWorkflowRootDesigner), typeof(IRootDesigner))]
-	public class SequentialWorkflowActivity : SequenceActivity
+	public class SequentialWorkflowActivity : CompositeActivity
 	{
 		public SequentialWorkflowActivity() { }
-
-		public SequentialWorkflowActivity(string name) : base(name) { }
 	}
 }

@@ -18,9 +18,7 @@ namespace System.Workflow.ComponentModel.Compiler
 {
 	public enum ValidationOption
 	{
-		None,
-		Required,
-		Optional
+		Required
 	}
 
 	[AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
@@ -28,10 +26,7 @@ namespace System.Workflow.ComponentModel.Compiler
 	{
 		public ValidationOptionAttribute(ValidationOption validationOption)
 		{
-			ValidationOption = validationOption;
 		}
-
-		public ValidationOption ValidationOption { get; private set; }
 	}
 
 	/// <summary>Names the validator that checks an activity class.</summary>
@@ -44,21 +39,12 @@ namespace System.Workflow.ComponentModel.Compiler
 				ValidatorTypeName = validatorType.AssemblyQualifiedName;
 		}
 
-		public ActivityValidatorAttribute(string validatorTypeName)
-		{
-			ValidatorTypeName = validatorTypeName;
-		}
-
 		public string ValidatorTypeName { get; private set; }
 	}
 
 	public class ValidationError
 	{
 		Hashtable userData;
-
-		public ValidationError(string errorText, int errorNumber) : this(errorText, errorNumber, false, null) { }
-
-		public ValidationError(string errorText, int errorNumber, bool isWarning) : this(errorText, errorNumber, isWarning, null) { }
 
 		public ValidationError(string errorText, int errorNumber, bool isWarning, string propertyName)
 		{
@@ -88,11 +74,6 @@ namespace System.Workflow.ComponentModel.Compiler
 	{
 		public ValidationErrorCollection() { }
 
-		public ValidationErrorCollection(IEnumerable<ValidationError> value)
-		{
-			AddRange(value);
-		}
-
 		public void AddRange(IEnumerable<ValidationError> value)
 		{
 			if (value == null) throw new ArgumentNullException("value");
@@ -106,16 +87,6 @@ namespace System.Workflow.ComponentModel.Compiler
 			{
 				foreach (ValidationError e in this)
 					if (!e.IsWarning) return true;
-				return false;
-			}
-		}
-
-		public bool HasWarnings
-		{
-			get
-			{
-				foreach (ValidationError e in this)
-					if (e.IsWarning) return true;
 				return false;
 			}
 		}
@@ -324,10 +295,6 @@ namespace System.Workflow.ComponentModel.Compiler
 	public sealed class WorkflowCompilerParameters : CompilerParameters
 	{
 		public WorkflowCompilerParameters() { }
-
-		public WorkflowCompilerParameters(string[] assemblyNames) : base(assemblyNames) { }
-
-		public WorkflowCompilerParameters(string[] assemblyNames, string outputName) : base(assemblyNames, outputName) { }
 	}
 
 	public sealed class WorkflowCompilerResults : CompilerResults
@@ -339,8 +306,6 @@ namespace System.Workflow.ComponentModel.Compiler
 	public sealed class WorkflowCompilerError : CompilerError
 	{
 		Hashtable userData;
-
-		public WorkflowCompilerError() { }
 
 		public WorkflowCompilerError(string fileName, int line, int column, string errorNumber, string errorText)
 			: base(fileName, line, column, errorNumber, errorText) { }

@@ -11,36 +11,25 @@ namespace System.Workflow.ComponentModel
 	[Flags]
 	public enum DependencyPropertyOptions
 	{
-		Default = 1,
-		ReadOnly = 2,
-		Optional = 4,
-		Metadata = 8,
-		NonSerialized = 16,
-		DelegateProperty = 32
+		Metadata = 8
 	}
 
 	public class PropertyMetadata
 	{
-		public PropertyMetadata() : this(DependencyPropertyOptions.Default) { }
-		public PropertyMetadata(DependencyPropertyOptions options) { Options = options; }
-		public DependencyPropertyOptions Options { get; set; }
+		public PropertyMetadata(DependencyPropertyOptions options) { }
 	}
 
 	/// <summary>A property whose values are stored by each DependencyObject, not by the class.</summary>
 	public sealed class DependencyProperty
 	{
-		DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
+		DependencyProperty(string name, Type propertyType)
 		{
 			Name = name;
 			PropertyType = propertyType;
-			OwnerType = ownerType;
-			DefaultMetadata = metadata ?? new PropertyMetadata();
 		}
 
 		public string Name { get; private set; }
 		public Type PropertyType { get; private set; }
-		public Type OwnerType { get; private set; }
-		public PropertyMetadata DefaultMetadata { get; private set; }
 
 		/// <summary>The value an unset property reads as: the type's default.</summary>
 		internal object DefaultValue
@@ -48,22 +37,12 @@ namespace System.Workflow.ComponentModel
 			get { return PropertyType.IsValueType ? Activator.CreateInstance(PropertyType) : null; }
 		}
 
-		public static DependencyProperty Register(string name, Type propertyType, Type ownerType)
-		{
-			return Register(name, propertyType, ownerType, null);
-		}
-
 		public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
 		{
 			if (name == null) throw new ArgumentNullException("name");
 			if (propertyType == null) throw new ArgumentNullException("propertyType");
 			if (ownerType == null) throw new ArgumentNullException("ownerType");
-			return new DependencyProperty(name, propertyType, ownerType, defaultMetadata);
-		}
-
-		public override string ToString()
-		{
-			return Name;
+			return new DependencyProperty(name, propertyType);
 		}
 	}
 
@@ -102,36 +81,25 @@ namespace System.Workflow.ComponentModel
 
 		public void Dispose()
 		{
-			Dispose(true);
-			GC.SuppressFinalize(this);
-		}
-
-		protected virtual void Dispose(bool disposing)
-		{
-			if (disposing && Disposed != null)
+			if (Disposed != null)
 				Disposed(this, EventArgs.Empty);
 		}
 	}
 
 	public enum ActivityExecutionStatus
 	{
-		Initialized,
 		Executing,
 		Canceling,
 		Closed,
-		Compensating,
 		Faulting
 	}
 
 	/// <summary>What the runtime hands an activity while it runs it.</summary>
 	public sealed class ActivityExecutionContext : IServiceProvider
 	{
-		internal ActivityExecutionContext(Activity activity)
+		internal ActivityExecutionContext()
 		{
-			Activity = activity;
 		}
-
-		public Activity Activity { get; private set; }
 
 		public object GetService(Type serviceType)
 		{
@@ -146,11 +114,6 @@ namespace System.Workflow.ComponentModel
 
 		public Activity()
 		{
-		}
-
-		public Activity(string name)
-		{
-			Name = name;
 		}
 
 		/// <summary>Written as x:Name in XOML.</summary>
@@ -205,11 +168,6 @@ namespace System.Workflow.ComponentModel
 			activities = new ActivityCollection(this);
 		}
 
-		public CompositeActivity(string name) : this()
-		{
-			Name = name;
-		}
-
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ActivityCollection Activities
 		{
@@ -235,25 +193,10 @@ namespace System.Workflow.ComponentModel
 			item.parent = owner;
 		}
 
-		protected override void SetItem(int index, Activity item)
-		{
-			if (item == null) throw new ArgumentNullException("item");
-			this[index].parent = null;
-			base.SetItem(index, item);
-			item.parent = owner;
-		}
-
 		protected override void RemoveItem(int index)
 		{
 			this[index].parent = null;
 			base.RemoveItem(index);
-		}
-
-		protected override void ClearItems()
-		{
-			foreach (Activity a in this)
-				a.parent = null;
-			base.ClearItems();
 		}
 	}
 }

@@ -165,12 +165,8 @@ namespace System.Workflow.ComponentModel.Design
 
 	public enum DesignerVerbGroup
 	{
-		General,
-		View,
 		Edit,
-		Options,
-		Actions,
-		Misc
+		Actions
 	}
 
 	/// <summary>A designer's command; its status handler, called with the verb as sender, sets Enabled.</summary>
@@ -186,13 +182,8 @@ namespace System.Workflow.ComponentModel.Design
 		public ActivityDesignerVerb(ActivityDesigner designer, DesignerVerbGroup verbGroup, string text, EventHandler invokeHandler, EventHandler statusHandler)
 			: base(text, invokeHandler)
 		{
-			ActivityDesigner = designer;
-			Group = verbGroup;
 			this.statusHandler = statusHandler;
 		}
-
-		public ActivityDesigner ActivityDesigner { get; private set; }
-		public DesignerVerbGroup Group { get; private set; }
 
 		internal void UpdateStatus()
 		{
@@ -235,10 +226,6 @@ namespace System.Workflow.ComponentModel.Design
 	public class ActivityToolboxItem : ToolboxItem
 	{
 		public ActivityToolboxItem()
-		{
-		}
-
-		public ActivityToolboxItem(Type type) : base(type)
 		{
 		}
 	}

@@ -10,7 +10,6 @@ namespace System.Workflow.ComponentModel.Design
 {
 	public enum TextQuality
 	{
-		Aliased,
 		AntiAliased
 	}
 
@@ -71,18 +70,11 @@ namespace System.Workflow.ComponentModel.Design
 			workflowTheme = theme;
 			BackColorStart = Color.White;
 			BackColorEnd = Color.White;
-			ForeColor = Color.Black;
 			BorderColor = Color.FromArgb(0x73, 0x79, 0xA5);
 		}
 
 		public Color BackColorStart { get; set; }
 		public Color BackColorEnd { get; set; }
-		public Color ForeColor
-		{
-			get { return foreColor; }
-			set { foreColor = value; foregroundBrush = null; }
-		}
-		Color foreColor;
 
 		public Color BorderColor
 		{
@@ -104,7 +96,7 @@ namespace System.Workflow.ComponentModel.Design
 
 		public Brush ForegroundBrush
 		{
-			get { return foregroundBrush ?? (foregroundBrush = new SolidBrush(foreColor)); }
+			get { return foregroundBrush ?? (foregroundBrush = new SolidBrush(Color.Black)); }
 		}
 		Brush foregroundBrush;
 
@@ -129,19 +121,6 @@ namespace System.Workflow.ComponentModel.Design
 	[Flags]
 	public enum DesignerContentAlignment
 	{
-		Left = 1,
-		Top = 2,
-		Right = 4,
-		Bottom = 8,
-		Center = 16,
-		TopLeft = Top | Left,
-		TopCenter = Top | Center,
-		TopRight = Top | Right,
-		CenterLeft = Center | Left,
-		CenterRight = Center | Right,
-		BottomLeft = Bottom | Left,
-		BottomCenter = Bottom | Center,
-		BottomRight = Bottom | Right,
 		Fill = 32
 	}
 
@@ -161,21 +140,10 @@ namespace System.Workflow.ComponentModel.Design
 
 	public static class ActivityDesignerPaint
 	{
-		/// <summary>Draws the image stretched over the rectangle (Fill) or at its size, aligned in it.</summary>
+		/// <summary>Draws the image stretched over the rectangle (Fill).</summary>
 		public static void DrawImage(Graphics graphics, Image image, Rectangle destination, DesignerContentAlignment alignment)
 		{
-			if ((alignment & DesignerContentAlignment.Fill) != 0)
-			{
-				graphics.DrawImage(image, destination);
-				return;
-			}
-			int x = destination.Left + (destination.Width - image.Width) / 2;
-			int y = destination.Top + (destination.Height - image.Height) / 2;
-			if ((alignment & DesignerContentAlignment.Left) != 0) x = destination.Left;
-			if ((alignment & DesignerContentAlignment.Right) != 0) x = destination.Right - image.Width;
-			if ((alignment & DesignerContentAlignment.Top) != 0) y = destination.Top;
-			if ((alignment & DesignerContentAlignment.Bottom) != 0) y = destination.Bottom - image.Height;
-			graphics.DrawImage(image, x, y, image.Width, image.Height);
+			graphics.DrawImage(image, destination);
 		}
 
 		/// <summary>Fills the designer's bounds with its theme's gradient and draws the border.</summary>

@@ -30,11 +30,9 @@ namespace System.Workflow.Activities.Rules
 	{
 		public RuleExecution(RuleValidation validation, object thisObject)
 		{
-			Validation = validation;
 			ThisObject = thisObject;
 		}
 
-		public RuleValidation Validation { get; private set; }
 		public object ThisObject { get; private set; }
 	}
 
@@ -62,11 +60,6 @@ namespace System.Workflow.Activities.Rules
 				evaluate = rule.Compile<Func<object, bool>>();
 			return evaluate(execution.ThisObject);
 		}
-
-		public override string ToString()
-		{
-			return rule.Text;
-		}
 	}
 
 	/// <summary>One statement: an assignment or a method call.</summary>
@@ -90,11 +83,6 @@ namespace System.Workflow.Activities.Rules
 			if (execute == null)
 				execute = rule.Compile<Action<object>>();
 			execute(execution.ThisObject);
-		}
-
-		public override string ToString()
-		{
-			return rule.Text;
 		}
 	}
 

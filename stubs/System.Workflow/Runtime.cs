@@ -29,12 +29,6 @@ namespace System.Workflow.Runtime
 			}
 		}
 
-		public void RemoveService(object service)
-		{
-			lock (services)
-				services.Remove(service);
-		}
-
 		public object GetService(Type serviceType)
 		{
 			lock (services)
@@ -67,18 +61,18 @@ namespace System.Workflow.Runtime
 			return new WorkflowInstance(this, root);
 		}
 
-		internal void OnCompleted(WorkflowInstance instance)
+		internal void OnCompleted()
 		{
 			EventHandler<WorkflowCompletedEventArgs> handler = WorkflowCompleted;
 			if (handler != null)
-				handler(this, new WorkflowCompletedEventArgs(instance));
+				handler(this, new WorkflowCompletedEventArgs());
 		}
 
-		internal void OnTerminated(WorkflowInstance instance, Exception exception)
+		internal void OnTerminated()
 		{
 			EventHandler<WorkflowTerminatedEventArgs> handler = WorkflowTerminated;
 			if (handler != null)
-				handler(this, new WorkflowTerminatedEventArgs(instance, exception));
+				handler(this, new WorkflowTerminatedEventArgs());
 		}
 
 		public void Dispose()
@@ -91,32 +85,18 @@ namespace System.Workflow.Runtime
 		readonly WorkflowRuntime runtime;
 		readonly Activity root;
 		List<TrackingChannel> channels;
-		int eventOrder;
 
 		internal WorkflowInstance(WorkflowRuntime runtime, Activity root)
 		{
 			this.runtime = runtime;
 			this.root = root;
-			InstanceId = Guid.NewGuid();
-		}
-
-		public Guid InstanceId { get; private set; }
-
-		public WorkflowRuntime WorkflowRuntime
-		{
-			get { return runtime; }
-		}
-
-		public Activity GetWorkflowDefinition()
-		{
-			return root;
 		}
 
 		/// <summary>Runs the workflow on a thread-pool thread and returns at once.</summary>
 		public void Start()
 		{
 			channels = new List<TrackingChannel>();
-			TrackingParameters parameters = new TrackingParameters(InstanceId, root.GetType(), root);
+			TrackingParameters parameters = new TrackingParameters();
 			foreach (TrackingService service in runtime.GetAllServices<TrackingService>())
 			{
 				TrackingChannel channel = service.GetTrackingChannel(parameters);
@@ -128,7 +108,7 @@ namespace System.Workflow.Runtime
 
 		void Run()
 		{
-			Track(new WorkflowTrackingRecord(TrackingWorkflowEvent.Started, DateTime.Now, eventOrder++, EventArgs.Empty));
+			Track(new WorkflowTrackingRecord(TrackingWorkflowEvent.Started));
 			Exception fault = null;
 			try
 			{
@@ -136,19 +116,19 @@ namespace System.Workflow.Runtime
 				if (composite != null)
 					RunChildren(composite);
 				else
-					root.Execute(new ActivityExecutionContext(root));
+					root.Execute(new ActivityExecutionContext());
 			}
 			catch (Exception e)
 			{
 				fault = e;
 			}
-			Track(new WorkflowTrackingRecord(fault == null ? TrackingWorkflowEvent.Completed : TrackingWorkflowEvent.Terminated, DateTime.Now, eventOrder++, EventArgs.Empty));
+			Track(new WorkflowTrackingRecord(fault == null ? TrackingWorkflowEvent.Completed : TrackingWorkflowEvent.Terminated));
 			foreach (TrackingChannel channel in channels)
 				channel.InstanceCompletedOrTerminated();
 			if (fault == null)
-				runtime.OnCompleted(this);
+				runtime.OnCompleted();
 			else
-				runtime.OnTerminated(this, fault);
+				runtime.OnTerminated();
 		}
 
 		/// <summary>Runs the children in order; false when one returned Canceling, which ends the run.</summary>
@@ -162,7 +142,7 @@ namespace System.Workflow.Runtime
 
 		bool RunActivity(Activity activity)
 		{
-			ActivityExecutionContext context = new ActivityExecutionContext(activity);
+			ActivityExecutionContext context = new ActivityExecutionContext();
 			Track(ActivityRecord(activity, ActivityExecutionStatus.Executing));
 			ActivityExecutionStatus status;
 			try
@@ -194,7 +174,7 @@ namespace System.Workflow.Runtime
 
 		ActivityTrackingRecord ActivityRecord(Activity activity, ActivityExecutionStatus status)
 		{
-			return new ActivityTrackingRecord(activity.GetType(), activity.QualifiedName, status, DateTime.Now, eventOrder++);
+			return new ActivityTrackingRecord(activity.GetType(), activity.QualifiedName, status);
 		}
 
 		void Track(TrackingRecord record)
@@ -204,47 +184,24 @@ namespace System.Workflow.Runtime
 		}
 	}
 
-	public class WorkflowEventArgs : EventArgs
+	public class WorkflowCompletedEventArgs : EventArgs
 	{
-		internal WorkflowEventArgs(WorkflowInstance instance)
+		internal WorkflowCompletedEventArgs()
 		{
-			WorkflowInstance = instance;
-		}
-
-		public WorkflowInstance WorkflowInstance { get; private set; }
-	}
-
-	public class WorkflowCompletedEventArgs : WorkflowEventArgs
-	{
-		internal WorkflowCompletedEventArgs(WorkflowInstance instance) : base(instance)
-		{
-			OutputParameters = new Dictionary<string, object>();
-		}
-
-		public Dictionary<string, object> OutputParameters { get; private set; }
-
-		public Activity WorkflowDefinition
-		{
-			get { return WorkflowInstance.GetWorkflowDefinition(); }
 		}
 	}
 
-	public class WorkflowTerminatedEventArgs : WorkflowEventArgs
+	public class WorkflowTerminatedEventArgs : EventArgs
 	{
-		internal WorkflowTerminatedEventArgs(WorkflowInstance instance, Exception exception) : base(instance)
+		internal WorkflowTerminatedEventArgs()
 		{
-			Exception = exception;
 		}
-
-		public Exception Exception { get; private set; }
 	}
 
 	[Serializable]
 	public class WorkflowValidationFailedException : Exception
 	{
 		readonly ReadOnlyCollection<ValidationError> errors;
-
-		public WorkflowValidationFailedException() : this("The workflow failed validation.", new ValidationErrorCollection()) { }
 
 		public WorkflowValidationFailedException(string message, ValidationErrorCollection errors) : base(message)
 		{
