@@ -10,31 +10,12 @@ using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Design;
 using DradeDor.Quail;
 using Xunit;
+using static Quail.Tests.QuailWindow;
 
 namespace Quail.Tests
 {
     public class DesignerTests
     {
-        static SnapshowsFlowDlg Dialog()
-        {
-            return Application.OpenForms.OfType<SnapshowsFlowDlg>().Single();
-        }
-
-        static WorkflowDesignerControl Designer()
-        {
-            return (WorkflowDesignerControl)Dialog().Controls.Find("workflowDesigner", true)[0];
-        }
-
-        static IDesignerHost Host()
-        {
-            return (IDesignerHost)Designer().GetService(typeof(IDesignerHost));
-        }
-
-        static CompositeActivity Workflow()
-        {
-            return (CompositeActivity)Host().RootComponent;
-        }
-
         static void Call(Control control, string method, EventArgs e)
         {
             control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
@@ -52,14 +33,7 @@ namespace Quail.Tests
 
         static void Open(string name, string steps)
         {
-            string file = Path.Combine(Path.GetTempPath(), name + ".xoml");
-            File.WriteAllText(file,
-                "<SequentialWorkflowActivity x:Class=\"DradeDor.Quail.Workflow1\" x:Name=\"Workflow1\"" +
-                " xmlns:ns0=\"clr-namespace:DradeDor.Quail;Assembly=DradeDor.Quail\"" +
-                " xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"" +
-                " xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\">" + steps +
-                "</SequentialWorkflowActivity>");
-            Engine.RunDesigner(file);
+            Engine.RunDesigner(Xoml(name, steps));
         }
 
         [Fact]

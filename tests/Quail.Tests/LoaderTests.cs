@@ -11,42 +11,12 @@ using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Compiler;
 using DradeDor.Quail;
 using Xunit;
+using static Quail.Tests.QuailWindow;
 
 namespace Quail.Tests
 {
     public class LoaderTests
     {
-        static SnapshowsFlowDlg Dialog()
-        {
-            return Application.OpenForms.OfType<SnapshowsFlowDlg>().Single();
-        }
-
-        static WorkflowDesignerControl Designer()
-        {
-            return (WorkflowDesignerControl)Dialog().Controls.Find("workflowDesigner", true)[0];
-        }
-
-        static IDesignerHost Host()
-        {
-            return (IDesignerHost)Designer().GetService(typeof(IDesignerHost));
-        }
-
-        static CompositeActivity Workflow()
-        {
-            return (CompositeActivity)Host().RootComponent;
-        }
-
-        static string Xoml(string name, string steps)
-        {
-            string file = Path.Combine(Path.GetTempPath(), name + ".xoml");
-            File.WriteAllText(file,
-                "<SequentialWorkflowActivity x:Class=\"DradeDor.Quail.Workflow1\" x:Name=\"Workflow1\"" +
-                " xmlns:ns0=\"clr-namespace:DradeDor.Quail;Assembly=DradeDor.Quail\"" +
-                " xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"" +
-                " xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\">" + steps + "</SequentialWorkflowActivity>");
-            return file;
-        }
-
         static void New()
         {
             ((ToolStrip)Dialog().Controls.Find("toolStrip", true)[0]).Items["btnNew"].PerformClick();

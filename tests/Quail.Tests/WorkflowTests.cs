@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Workflow.ComponentModel;
 using DradeDor.Quail;
 using Xunit;
+using static Quail.Tests.QuailWindow;
 
 namespace Quail.Tests
 {
@@ -17,42 +18,9 @@ namespace Quail.Tests
     {
         const string FormType = "System.Windows.Forms.Form, System.Windows.Forms";
 
-        static SnapshowsFlowDlg Designer()
-        {
-            return Application.OpenForms.OfType<SnapshowsFlowDlg>().Single();
-        }
-
-        static WorkflowDesignerControl Control()
-        {
-            return Find<WorkflowDesignerControl>(Designer());
-        }
-
-        static T Find<T>(Control parent) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                T found = c as T ?? Find<T>(c);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
         static Activity[] Steps()
         {
-            IDesignerHost host = (IDesignerHost)Control().GetService(typeof(IDesignerHost));
-            return ((CompositeActivity)host.RootComponent).Activities.ToArray();
-        }
-
-        static string Xoml(string name, string steps)
-        {
-            string file = Path.Combine(Path.GetTempPath(), name + ".xoml");
-            File.WriteAllText(file,
-                "<SequentialWorkflowActivity x:Class=\"DradeDor.Quail.Workflow1\" x:Name=\"Workflow1\"" +
-                " xmlns:ns0=\"clr-namespace:DradeDor.Quail;Assembly=DradeDor.Quail\"" +
-                " xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"" +
-                " xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\">" + steps + "</SequentialWorkflowActivity>");
-            return file;
+            return Workflow().Activities.ToArray();
         }
 
         static string Snapshot(string name, string condition, bool terminate)
@@ -73,7 +41,7 @@ namespace Quail.Tests
                 try
                 {
                     start();
-                    ListView log = (ListView)Designer().Controls.Find("lstLogs", true)[0];
+                    ListView log = (ListView)Dialog().Controls.Find("lstLogs", true)[0];
                     Func<string[]> read = () => log.Items.Cast<ListViewItem>().Select(i =>
                         (i.SubItems.Count > 1 ? i.SubItems[1].Text : "") + "|" + i.ImageIndex + "|" + (i.SubItems.Count > 3 ? i.SubItems[3].Text : "")).ToArray();
                     Assert.True(Ui.WaitFor(() => read().Any(r => r.StartsWith("Workflow|0") || r.StartsWith("Workflow|2") || r.Contains("Compilation Failed"))));
@@ -122,8 +90,8 @@ namespace Quail.Tests
                 ((ClickActivity)steps[3]).Rule = "this.ok.PerformClick()";
                 Guid[] ids = steps.Select(s => ((BaseActivity)s).Id).ToArray();
 
-                Control().Save(saved);
-                Assert.True(Control().LoadWorkflow(saved));
+                Designer().Save(saved);
+                Assert.True(Designer().LoadWorkflow(saved));
 
                 Activity[] back = Steps();
                 Assert.NotSame(steps[0], back[0]);
@@ -192,8 +160,7 @@ namespace Quail.Tests
             string[] rows = RunAgainstForm(() =>
             {
                 Engine.RunDesigner(file);
-                IDesignerHost host = (IDesignerHost)Control().GetService(typeof(IDesignerHost));
-                IDesigner designer = host.GetDesigner(Steps()[1]);
+                IDesigner designer = Host().GetDesigner(Steps()[1]);
                 designer.Verbs.Cast<DesignerVerb>().Single(v => v.Text == runText).Invoke();
             });
             Assert.True(Row(rows, "first", 2));
