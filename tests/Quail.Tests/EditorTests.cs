@@ -2,9 +2,7 @@
 // auto-completion, Q18 the Simple Snapshot grid, and the stop glyph of a faulted step (Q13).
 using System;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.ComponentModel.Design;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -36,20 +34,10 @@ namespace Quail.Tests
         // does, and refreshes the editor's forms list (its Refresh menu).
         static BaseActivityEditor Select(string steps, string stepName)
         {
-            string file = Path.Combine(Path.GetTempPath(), "editor_" + stepName + ".xoml");
-            File.WriteAllText(file,
-                "<SequentialWorkflowActivity x:Class=\"DradeDor.Quail.Workflow1\" x:Name=\"Workflow1\"" +
-                " xmlns:ns0=\"clr-namespace:DradeDor.Quail;Assembly=DradeDor.Quail\"" +
-                " xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"" +
-                " xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\">" + steps +
-                "</SequentialWorkflowActivity>");
-            Engine.RunDesigner(file);
-            Form dlg = Application.OpenForms.OfType<SnapshowsFlowDlg>().Single();
-            var designer = Find<WorkflowDesignerControl>(dlg, "workflowDesigner");
-            var host = (IDesignerHost)designer.GetService(typeof(IDesignerHost));
-            Activity step = ((CompositeActivity)host.RootComponent).Activities.Single(a => a.Name == stepName);
-            ((ISelectionService)designer.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { step });
-            var editor = (BaseActivityEditor)dlg.Controls.Find("activityEditor", true)[0];
+            Engine.RunDesigner(QuailWindow.Xoml("editor_" + stepName, steps));
+            Activity step = QuailWindow.Workflow().Activities.Single(a => a.Name == stepName);
+            ((ISelectionService)QuailWindow.Designer().GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { step });
+            var editor = Find<BaseActivityEditor>(QuailWindow.Dialog(), "activityEditor");
             Assert.Same(step, editor.Activity);
             Find<ComboBox>(editor, "cbxForms").ContextMenuStrip.Items["refreshFormsToolStrip"].PerformClick();
             return editor;
@@ -180,20 +168,24 @@ namespace Quail.Tests
                     box.Select(box.Text.Length, 0);
                     Invoke(box, "OnKeyPress", new KeyPressEventArgs('.'));
 
+                    // The list under the caret offers the text box's members; what is typed after the dot
+                    // selects the first that starts with it, Down the next, and Enter puts it in.
                     ListBox list = box.FindForm().Controls.OfType<ListBox>().Single(l => l.Visible);
-                    Assert.Contains("Text", list.Items.Cast<string>());
                     Assert.Contains("PasswordChar", list.Items.Cast<string>());
-                    list.SelectedItem = "Text";
-                    Invoke(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+                    box.SelectedText = "te";
+                    Assert.Equal("Text", list.SelectedItem);
+                    Invoke(box, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                    Assert.Equal("TextAlign", list.SelectedItem);
+                    Invoke(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
                     Assert.False(list.Visible);
-                    Assert.Equal("this.nameEdit.Text", box.Text);
+                    Assert.Equal("this.nameEdit.TextAlign", box.Text);
 
                     // Escape closes the list and leaves the text as typed.
                     Invoke(box, "OnKeyPress", new KeyPressEventArgs('.'));
                     Assert.True(list.Visible);
-                    Invoke(list, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                    Invoke(box, "OnKeyDown", new KeyEventArgs(Keys.Escape));
                     Assert.False(list.Visible);
-                    Assert.Equal("this.nameEdit.Text.", box.Text);
+                    Assert.Equal("this.nameEdit.TextAlign.", box.Text);
                 }
             });
         }
@@ -261,13 +253,11 @@ namespace Quail.Tests
             {
                 BaseActivityEditor editor = Select("<ns0:ActionActivity x:Name=\"q13g\" FormName=\"NoSuchForm\"" +
                     " FormType=\"System.Windows.Forms.Form, System.Windows.Forms\" Rule=\"this.Text = &quot;x&quot;\" />", "q13g");
-                Form dlg = editor.FindForm();
-                var host = (IDesignerHost)Find<WorkflowDesignerControl>(dlg, "workflowDesigner").GetService(typeof(IDesignerHost));
-                object stepDesigner = host.GetDesigner(editor.Activity);
+                object stepDesigner = QuailWindow.Host().GetDesigner(editor.Activity);
                 PropertyInfo glyphs = stepDesigner.GetType().GetProperty("Glyphs", BindingFlags.Instance | BindingFlags.NonPublic);
                 Func<bool> stopShown = () => ((System.Collections.IEnumerable)glyphs.GetValue(stepDesigner, null)).Cast<object>().Any(g => g.GetType().Name == "BreakDesignerGlyph");
                 Assert.False(stopShown());
-                ((SnapshowsFlowDlg)dlg).RunWorkflow();
+                QuailWindow.Dialog().RunWorkflow();
                 Assert.True(Ui.WaitFor(stopShown));
             });
         }
