@@ -112,7 +112,7 @@ namespace DradeDor.Quail
         {
             get
             {
-                return null;
+                return new TypeConverter();
             }
         }
 

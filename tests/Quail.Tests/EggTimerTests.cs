@@ -1,4 +1,4 @@
-// Egg Timer through its own form: E1-E5, E7. Controls by name (its private fields), buttons by PerformClick.
+// Egg Timer through its own form: E1-E7. Controls by name (its private fields), buttons by PerformClick.
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
@@ -96,7 +96,7 @@ namespace Quail.Tests
 
                 var message = Ui.CloseNextDialog();
                 Click(egg, "createButton");
-                Assert.Equal("Duplicated|OK", message());   // "The timer 'Eggs' already exists"
+                Assert.Equal("Duplicated|The timer 'Eggs' already exists|OK", message());
                 Assert.Single(Application.OpenForms.OfType<Watch>());
             });
         }
@@ -152,6 +152,21 @@ namespace Quail.Tests
                 Assert.Equal(Status.Stopped, hidden.Status);
                 Assert.True(watches.Contains(shown));   // an ended watch still shown stays, and says so
                 Assert.True(Ui.WaitFor(() => Get<Label>(shown, "timeLabel").Text == "Time is up!", 3000));
+            });
+        }
+
+        [Fact]
+        public void E6_TrayNewTimerShowsTheHiddenWindow()
+        {
+            WithEggTimer(egg =>
+            {
+                egg.Hide();
+                Assert.False(egg.Visible);
+                ContextMenuStrip menu = Get<ContextMenuStrip>(egg, "notifyMenu");
+                Assert.Same(menu, Get<NotifyIcon>(egg, "notifyIcon").ContextMenuStrip);
+                menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "New Timer...").PerformClick();
+                Assert.True(egg.Visible);
+                // Quit (Application.Exit) and Egg Timer Home Page (a browser) are not clicked here.
             });
         }
 

@@ -1,6 +1,7 @@
 // Runs test bodies on one long-lived WinForms thread, as a program's Main would, so forms made by
 // one test and reused by another (Engine keeps its designer window) stay on the thread that made them.
 using System;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -68,7 +69,10 @@ namespace Quail.Tests
                 foreach (Form f in Application.OpenForms)
                     if (f.Modal)
                     {
-                        text = f.Text + "|" + string.Join("|", Array.ConvertAll(ControlsOf(f), c => c.Text));
+                        // Mono draws a MessageBox's text itself, keeping it in a private field.
+                        var message = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                        text = f.Text + "|" + (message != null ? message.GetValue(f) + "|" : "") +
+                            string.Join("|", Array.ConvertAll(ControlsOf(f), c => c.Text));
                         timer.Stop();
                         f.Close();
                         return;
