@@ -76,7 +76,6 @@ namespace System.Workflow.ComponentModel.Compiler
 
 		public void AddRange(IEnumerable<ValidationError> value)
 		{
-			if (value == null) throw new ArgumentNullException("value");
 			foreach (ValidationError error in value)
 				Add(error);
 		}
@@ -89,12 +88,6 @@ namespace System.Workflow.ComponentModel.Compiler
 					if (!e.IsWarning) return true;
 				return false;
 			}
-		}
-
-		protected override void InsertItem(int index, ValidationError item)
-		{
-			if (item == null) throw new ArgumentNullException("item");
-			base.InsertItem(index, item);
 		}
 	}
 
@@ -169,16 +162,14 @@ namespace System.Workflow.ComponentModel.Compiler
 	}
 
 	/// <summary>Resolves type names against the assemblies added to it (by object or by path).</summary>
-	public sealed class TypeProvider : ITypeProvider, IServiceProvider
+	public sealed class TypeProvider : ITypeProvider
 	{
-		readonly IServiceProvider serviceProvider;
 		readonly List<Assembly> assemblies = new List<Assembly>();
 		readonly List<CodeCompileUnit> compileUnits = new List<CodeCompileUnit>();
 		readonly Dictionary<object, Exception> typeLoadErrors = new Dictionary<object, Exception>();
 
 		public TypeProvider(IServiceProvider serviceProvider)
 		{
-			this.serviceProvider = serviceProvider;
 		}
 
 		public event EventHandler TypesChanged;
@@ -186,7 +177,6 @@ namespace System.Workflow.ComponentModel.Compiler
 
 		public void AddAssembly(Assembly assembly)
 		{
-			if (assembly == null) throw new ArgumentNullException("assembly");
 			if (!assemblies.Contains(assembly))
 			{
 				assemblies.Add(assembly);
@@ -196,7 +186,6 @@ namespace System.Workflow.ComponentModel.Compiler
 
 		public void AddAssemblyReference(string path)
 		{
-			if (path == null) throw new ArgumentNullException("path");
 			try
 			{
 				AddAssembly(Assembly.LoadFrom(path));
@@ -211,14 +200,12 @@ namespace System.Workflow.ComponentModel.Compiler
 
 		public void AddCodeCompileUnit(CodeCompileUnit codeCompileUnit)
 		{
-			if (codeCompileUnit == null) throw new ArgumentNullException("codeCompileUnit");
 			compileUnits.Add(codeCompileUnit);
 			OnTypesChanged();
 		}
 
 		public void RemoveCodeCompileUnit(CodeCompileUnit codeCompileUnit)
 		{
-			if (codeCompileUnit == null) throw new ArgumentNullException("codeCompileUnit");
 			if (compileUnits.Remove(codeCompileUnit))
 				OnTypesChanged();
 		}
@@ -243,7 +230,6 @@ namespace System.Workflow.ComponentModel.Compiler
 
 		public Type GetType(string name, bool throwOnError)
 		{
-			if (name == null) throw new ArgumentNullException("name");
 			Type type = Type.GetType(name, false);
 			if (type == null)
 				foreach (Assembly assembly in assemblies)
@@ -285,11 +271,6 @@ namespace System.Workflow.ComponentModel.Compiler
 		{
 			get { return typeLoadErrors; }
 		}
-
-		public object GetService(Type serviceType)
-		{
-			return serviceProvider != null ? serviceProvider.GetService(serviceType) : null;
-		}
 	}
 
 	public sealed class WorkflowCompilerParameters : CompilerParameters
@@ -321,8 +302,6 @@ namespace System.Workflow.ComponentModel.Compiler
 	{
 		public WorkflowCompilerResults Compile(WorkflowCompilerParameters parameters, params string[] files)
 		{
-			if (parameters == null) throw new ArgumentNullException("parameters");
-			if (files == null) throw new ArgumentNullException("files");
 			WorkflowCompilerResults results = new WorkflowCompilerResults(parameters.TempFiles);
 
 			List<string> sources = new List<string>();

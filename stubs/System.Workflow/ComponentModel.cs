@@ -39,9 +39,6 @@ namespace System.Workflow.ComponentModel
 
 		public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
 		{
-			if (name == null) throw new ArgumentNullException("name");
-			if (propertyType == null) throw new ArgumentNullException("propertyType");
-			if (ownerType == null) throw new ArgumentNullException("ownerType");
 			return new DependencyProperty(name, propertyType);
 		}
 	}
@@ -53,7 +50,6 @@ namespace System.Workflow.ComponentModel
 
 		public object GetValue(DependencyProperty dependencyProperty)
 		{
-			if (dependencyProperty == null) throw new ArgumentNullException("dependencyProperty");
 			object value;
 			lock (values)
 				if (values.TryGetValue(dependencyProperty, out value))
@@ -63,7 +59,6 @@ namespace System.Workflow.ComponentModel
 
 		public void SetValue(DependencyProperty dependencyProperty, object value)
 		{
-			if (dependencyProperty == null) throw new ArgumentNullException("dependencyProperty");
 			if (value != null && !dependencyProperty.PropertyType.IsInstanceOfType(value))
 				throw new ArgumentException(string.Format("Value of type {0} does not fit property {1} of type {2}.", value.GetType(), dependencyProperty.Name, dependencyProperty.PropertyType));
 			lock (values)
@@ -188,7 +183,6 @@ namespace System.Workflow.ComponentModel
 
 		protected override void InsertItem(int index, Activity item)
 		{
-			if (item == null) throw new ArgumentNullException("item");
 			base.InsertItem(index, item);
 			item.parent = owner;
 		}

@@ -11,7 +11,7 @@ using System.Workflow.Runtime.Tracking;
 
 namespace System.Workflow.Runtime
 {
-	public class WorkflowRuntime : IServiceProvider, IDisposable
+	public class WorkflowRuntime : IServiceProvider
 	{
 		readonly List<object> services = new List<object>();
 
@@ -20,13 +20,8 @@ namespace System.Workflow.Runtime
 
 		public void AddService(object service)
 		{
-			if (service == null) throw new ArgumentNullException("service");
 			lock (services)
-			{
-				if (services.Contains(service))
-					throw new InvalidOperationException("The service is already added.");
 				services.Add(service);
-			}
 		}
 
 		public object GetService(Type serviceType)
@@ -51,9 +46,6 @@ namespace System.Workflow.Runtime
 		/// <summary>Makes an instance of the workflow type; a workflow that does not validate is refused.</summary>
 		public WorkflowInstance CreateWorkflow(Type workflowType)
 		{
-			if (workflowType == null) throw new ArgumentNullException("workflowType");
-			if (!typeof(Activity).IsAssignableFrom(workflowType))
-				throw new ArgumentException(workflowType.FullName + " is not an activity.", "workflowType");
 			Activity root = (Activity)Activator.CreateInstance(workflowType);
 			ValidationErrorCollection errors = new ValidationManager(this).ValidateTree(root);
 			if (errors.HasErrors)
@@ -73,10 +65,6 @@ namespace System.Workflow.Runtime
 			EventHandler<WorkflowTerminatedEventArgs> handler = WorkflowTerminated;
 			if (handler != null)
 				handler(this, new WorkflowTerminatedEventArgs());
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 
@@ -157,15 +145,7 @@ namespace System.Workflow.Runtime
 			{
 				Track(ActivityRecord(activity, ActivityExecutionStatus.Faulting));
 				if (!(activity is CompositeActivity))
-				{
-					try
-					{
-						activity.HandleFault(context, e);
-					}
-					catch
-					{
-					}
-				}
+					activity.HandleFault(context, e);
 				throw;
 			}
 			Track(ActivityRecord(activity, ActivityExecutionStatus.Closed));

@@ -26,8 +26,6 @@ namespace System.Workflow.ComponentModel.Serialization
 
 		public void Serialize(XmlWriter writer, object obj)
 		{
-			if (writer == null) throw new ArgumentNullException("writer");
-			if (obj == null) throw new ArgumentNullException("obj");
 			Dictionary<string, string> prefixes = new Dictionary<string, string>();
 			writer.WriteStartDocument();
 			WriteObject(writer, obj, prefixes, true);
@@ -140,7 +138,6 @@ namespace System.Workflow.ComponentModel.Serialization
 
 		public object Deserialize(XmlReader reader)
 		{
-			if (reader == null) throw new ArgumentNullException("reader");
 			XmlDocument document = new XmlDocument();
 			document.Load(reader);
 			return ReadObject(document.DocumentElement);
