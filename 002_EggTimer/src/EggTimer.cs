@@ -167,6 +167,8 @@ namespace EggTimer
 
 		private void FormClosingEvent(object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
+			e.Cancel = true;
+			Hide ();
 		}
 
 		private void ResetClick(object sender, System.EventArgs e)
@@ -185,6 +187,7 @@ namespace EggTimer
 		private void QuitClickEvent(object sender, System.EventArgs e)
 		{
 			FormClosing -= new FormClosingEventHandler(FormClosingEvent);
+			notifyIcon.Visible = false;
 			Application.Exit();
 		}
 

@@ -23,7 +23,7 @@ namespace Quail.Tests
             Get<Button>(form, button).PerformClick();
         }
 
-        // Shows a fresh Egg Timer, runs the body, then closes it with every watch it made.
+        // Shows a fresh Egg Timer, runs the body, then disposes it with every watch it made.
         static void WithEggTimer(System.Action<EggTimer.EggTimer> body)
         {
             Ui.Run(() =>
@@ -35,7 +35,7 @@ namespace Quail.Tests
                 {
                     foreach (Watch w in Application.OpenForms.OfType<Watch>().ToArray()) w.Dispose();
                     Get<NotifyIcon>(egg, "notifyIcon").Visible = false;
-                    egg.Close();
+                    egg.Dispose();   // Close only hides it to the tray
                 }
             });
         }
@@ -156,12 +156,13 @@ namespace Quail.Tests
         }
 
         [Fact]
-        public void E6_TrayNewTimerShowsTheHiddenWindow()
+        public void E6_ClosingHidesToTheTrayAndNewTimerShowsItAgain()
         {
             WithEggTimer(egg =>
             {
-                egg.Hide();
+                egg.Close();
                 Assert.False(egg.Visible);
+                Assert.False(egg.IsDisposed);
                 ContextMenuStrip menu = Get<ContextMenuStrip>(egg, "notifyMenu");
                 Assert.Same(menu, Get<NotifyIcon>(egg, "notifyIcon").ContextMenuStrip);
                 menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "New Timer...").PerformClick();
