@@ -251,6 +251,7 @@ namespace DradeDor.Quail
 
                     (this.ParentForm as SnapshowsFlowDlg).EnsureLogVisible();
                     TextBoxTraceListener lstBox = new TextBoxTraceListener((this.ParentForm as SnapshowsFlowDlg).lstLogs);
+                    TextWriter consoleOut = Console.Out;
                     Console.SetOut(lstBox);
                     try
                     {
@@ -260,6 +261,7 @@ namespace DradeDor.Quail
                     }
                     finally
                     {
+                        Console.SetOut(consoleOut);
                         lstBox.Close();
                     }
                 }
@@ -561,7 +563,7 @@ namespace DradeDor.Quail
 
         private void control_Paint(object sender, PaintEventArgs e)
         {
-            Rectangle rc = e.ClipRectangle;
+            Rectangle rc = (sender as Control).ClientRectangle;
             rc.Inflate(-2, -2);
             rc.Offset(1, 1);
             e.Graphics.DrawRectangle(Pens.Red, rc);
@@ -1320,6 +1322,7 @@ namespace DradeDor.Quail
 
         private void txtExpresstion_PopulateAutoCompleteList(object sender, AutoCompletionEventArgs e)
         {
+            if (parser != null)
                 e.AutoCompleteValues = parser.GetExpressionCompletions(e.Prefix);
         }
 

@@ -111,7 +111,7 @@ namespace DradeDor.Quail
             }
             catch
             {
-                // no form chosen yet or the text before the dot does not parse: nothing to offer
+                // the text before the dot does not parse: nothing to offer
                 return;
             }
             Form form = FindForm();

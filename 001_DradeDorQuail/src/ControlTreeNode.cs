@@ -46,6 +46,7 @@ namespace DradeDor.Quail
 
         public void Update()
         {
+            this.Text = string.Empty;
             if (this.publicObject is Control)
             {
                 if ((this.publicObject as Control).Name.Length > 0)

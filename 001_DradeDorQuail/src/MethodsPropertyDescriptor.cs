@@ -59,7 +59,7 @@ namespace DradeDor.Quail
         {
             get
             {
-                return false;
+                return true;
             }
         }
 
@@ -97,7 +97,7 @@ namespace DradeDor.Quail
         {
             get
             {
-                return this.member.DeclaringType;
+                return typeof(string);
             }
         }
 

@@ -49,7 +49,7 @@ namespace DradeDor.Quail
         {
             get
             {
-                return false;
+                return true;
             }
         }
 

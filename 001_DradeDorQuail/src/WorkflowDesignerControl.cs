@@ -136,8 +136,8 @@ namespace DradeDor.Quail
                 {
                     try
                     {
-                        loader.Flush();
                         workflowFile = loader.WorkflowFile;
+                        loader.Flush();
                     }
                     catch
                     {
@@ -199,10 +199,11 @@ namespace DradeDor.Quail
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
                 UnloadWorkflow();
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -226,7 +227,7 @@ namespace DradeDor.Quail
             activity.Name = "Workflow1";
             activity.SetValue(WorkflowMarkupSerializer.XClassProperty, "DradeDor.Quail.Workflow1");
 
-            string workflowFile = Path.ChangeExtension(Path.GetTempFileName(), ".xml");
+            string workflowFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".xml");
             using (XmlWriter writer = XmlWriter.Create(workflowFile))
             {
                 WorkflowMarkupSerializer serializer = new WorkflowMarkupSerializer();
@@ -343,7 +344,7 @@ namespace DradeDor.Quail
             HostTypeProvider typeProvider = (HostTypeProvider)this.GetService(typeof(ITypeProvider));
             typeProvider.RemoveCodeCompileUnit(loader.XamlCodeCompileUnit);
             loader.XamlCodeCompileUnit = new System.CodeDom.CodeCompileUnit();
-            loader.XamlCodeCompileUnit.Namespaces.Add(Helpers.GenerateCodeFromXomlDocument(Helpers.GetRootActivity(filePath != null ? filePath : this.loader.WorkflowFile), this, ref this.nameSpace, ref this.typeName));
+            loader.XamlCodeCompileUnit.Namespaces.Add(Helpers.GenerateCodeFromXomlDocument(Helpers.GetRootActivity(!string.IsNullOrEmpty(filePath) ? filePath : this.loader.WorkflowFile), this, ref this.nameSpace, ref this.typeName));
             typeProvider.AddCodeCompileUnit(loader.XamlCodeCompileUnit);
         }
         public void Save()
@@ -469,7 +470,7 @@ namespace DradeDor.Quail
             try
             {
                 BaseActivity.RunningId = Guid.Empty;
-                WorkflowInstance instance = this.workflowRuntime.CreateWorkflow(assembly.GetType("DradeDor.Quail.Workflow1", true));
+                WorkflowInstance instance = this.workflowRuntime.CreateWorkflow(assembly.GetType((string.IsNullOrEmpty(this.NameSpace) ? "" : this.NameSpace + ".") + this.TypeName, true));
                 instance.Start();
             }
             catch (WorkflowValidationFailedException ex)
@@ -543,11 +544,14 @@ namespace DradeDor.Quail
             this.ResumeLayout(true);    // resume, force a layout
 
             // add workflow code file
-            HostTypeProvider typeProvider = (HostTypeProvider)this.GetService(typeof(ITypeProvider));
-            // Need to specify namespaces to create strongly typed reference to workflow.
-            this.loader.XamlCodeCompileUnit = new System.CodeDom.CodeCompileUnit();
-            this.loader.XamlCodeCompileUnit.Namespaces.Add(Helpers.GenerateCodeFromXomlDocument(Helpers.GetRootActivity(this.WorkflowFile), this, ref this.nameSpace, ref this.typeName));
-            typeProvider.AddCodeCompileUnit(loader.XamlCodeCompileUnit);
+            if (loaded)
+            {
+                HostTypeProvider typeProvider = (HostTypeProvider)this.GetService(typeof(ITypeProvider));
+                // Need to specify namespaces to create strongly typed reference to workflow.
+                this.loader.XamlCodeCompileUnit = new System.CodeDom.CodeCompileUnit();
+                this.loader.XamlCodeCompileUnit.Namespaces.Add(Helpers.GenerateCodeFromXomlDocument(Helpers.GetRootActivity(this.WorkflowFile), this, ref this.nameSpace, ref this.typeName));
+                typeProvider.AddCodeCompileUnit(loader.XamlCodeCompileUnit);
+            }
 
             if (this.ParentForm is SnapshowsFlowDlg)
             {

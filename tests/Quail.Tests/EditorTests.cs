@@ -132,6 +132,7 @@ namespace Quail.Tests
                         // lists no void methods), all of them when off, and BackColor once added from the grid's menu.
                         SelectNode(tree, "(this.okButton)");
                         Assert.Equal(new[] { "Enabled", "Text", "Visible" }, GridNames(grid).OrderBy(n => n));
+                        Assert.All(GridItems(grid), g => Assert.True(g.PropertyDescriptor.IsReadOnly));   // shown, not edited
                         favoriteProperties.PerformClick();
                         SelectNode(tree, "(this.okButton)");
                         grid.SelectedGridItem = GridItems(grid).First(g => g.PropertyDescriptor.Name == "BackColor");
@@ -260,6 +261,14 @@ namespace Quail.Tests
                 QuailWindow.Dialog().RunWorkflow();
                 Assert.True(Ui.WaitFor(stopShown));
             });
+        }
+
+        [Fact]
+        public void Q7_UpdateRefreshesATreeNodesLabelWithoutRepeatingIt()
+        {
+            var node = new ControlTreeNode(new Button { Name = "okButton", Text = "OK" }, "okButton", "this.okButton", null);
+            node.Update();
+            Assert.Equal("okButton \"OK\" (this.okButton)", node.Text);
         }
 
         [Fact]

@@ -151,6 +151,16 @@ namespace Quail.Tests
         }
 
         [Fact]
+        public void Q13_AWorkflowOfAnotherClassNameRuns()
+        {
+            string file = Xoml("q13_class", Snapshot("otherClass", "this.Text == \"WF\"", true));
+            File.WriteAllText(file, File.ReadAllText(file).Replace("DradeDor.Quail.Workflow1", "Kitchen.Checks"));
+            string[] rows = RunAgainstForm(() => Engine.RunDesigner(file, true));
+            Assert.True(Row(rows, "otherClass", 2));
+            Assert.True(Row(rows, "Workflow", 2));
+        }
+
+        [Fact]
         public void Q14_RunToActivityStopsAfterTheChosenStep()
         {
             string file = Xoml("q14", Snapshot("first", "this.Text == \"WF\"", true) +
