@@ -1,5 +1,5 @@
 // The "Selected Quail Activity" editor as the designer window shows it: Q15 favorites, Q17
-// auto-completion, Q18 the Simple Snapshot grid, and the stop glyph of a faulted step (Q13).
+// auto-completion, Q18 the Simple Snapshot grid, the stop glyph of a faulted step (Q13) and a tree node's label (Q7).
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel.Design;

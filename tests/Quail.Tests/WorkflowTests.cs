@@ -1,6 +1,6 @@
 // Workflows as the designer window saves, loads and runs them: Q6 (save and reload keep every value),
-// Q13 (a run against an open form: passed, failed, TerminateOnFailure, a step that fails validation) and
-// Q14 (Run to Activity stops after the chosen step).
+// Q13 (a run against an open form: passed, failed, TerminateOnFailure, a step that fails validation,
+// a workflow of another class name) and Q14 (Run to Activity stops after the chosen step).
 using System;
 using System.ComponentModel.Design;
 using System.IO;
