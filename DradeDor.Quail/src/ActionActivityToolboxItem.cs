@@ -25,8 +25,7 @@ namespace DradeDor.Quail
         [PermissionSet(SecurityAction.LinkDemand, Name = "FullTrust")]
         protected override IComponent[] CreateComponentsCore(IDesignerHost host)
         {
-            ActionActivity activity1 = new ActionActivity();
-            return new IComponent[] { activity1 };
+            return new IComponent[] { new ActionActivity() };
         }
 	}
 }

@@ -86,8 +86,7 @@ namespace DradeDor.Quail
         {
             get
             {
-                Rectangle imageRect = new Rectangle(this.Bounds.Left + 5, this.Bounds.Top + 5, this.Image.Width, this.Image.Height);
-                return imageRect;
+                return new Rectangle(this.Bounds.Left + 5, this.Bounds.Top + 5, this.Image.Width, this.Image.Height);
             }
         }
         protected override ActivityDesignerVerbCollection Verbs

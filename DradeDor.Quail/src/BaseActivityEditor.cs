@@ -162,18 +162,16 @@ namespace DradeDor.Quail
             if (cbxForms.Items.Count == 0 || forced)
             {
                 cbxForms.Items.Clear();
-                foreach (object co in System.Windows.Forms.Application.OpenForms)
+                foreach (Form frm in System.Windows.Forms.Application.OpenForms)
                 {
-                    Form frm = (Form)co;
                     if (!frm.IsDisposed)
                         Utils.AddFormToDropDown(frm, cbxForms.Items);
                 }
             }
             if (activity != null)
             {
-                foreach (object co in cbxForms.Items)
+                foreach (Form frm in cbxForms.Items)
                 {
-                    Form frm = (Form)co;
                     if (Utils.GetLongFormName(frm) == activity.FormName)
                     {
                         cbxForms.SelectedItem = frm;
@@ -287,7 +285,7 @@ namespace DradeDor.Quail
         {
             if (selectedForm != null)
             {
-                validation = new RuleValidation(selectedForm.GetType(), (ITypeProvider)null);
+                validation = new RuleValidation(selectedForm.GetType(), null);
                 parser = new RuleParser(validation);
             }
             else
@@ -720,40 +718,36 @@ namespace DradeDor.Quail
 
                 foreach (PropertyInfo pInfo in parent.GetType().GetProperties())
                 {
-                    PropertyInfo pInfo2 = pInfo;
-                    if (pInfo2.CanRead && !pInfo2.PropertyType.IsAbstract &&
-                        !(pInfo2.GetValue(parent, null) is IEnumerable) &&
-                        !(pInfo2.PropertyType.IsValueType))
+                    if (pInfo.CanRead && !pInfo.PropertyType.IsAbstract &&
+                        !(pInfo.GetValue(parent, null) is IEnumerable) &&
+                        !(pInfo.PropertyType.IsValueType))
                     {
-                        addPropertyToTreeView(pInfo2.GetValue(parent, null), chain, parentNode, parent, 0, pInfo2);
+                        addPropertyToTreeView(pInfo.GetValue(parent, null), chain, parentNode, parent, 0, pInfo);
                     }
                 }
                 foreach (FieldInfo fInfo in parent.GetType().GetFields(regularFlag))
                 {
-                    FieldInfo fInfo2 = fInfo;
-                    if (!(fInfo2.GetValue(parent) is IEnumerable) &&
-                        !(fInfo2.FieldType.IsValueType))
+                    if (!(fInfo.GetValue(parent) is IEnumerable) &&
+                        !(fInfo.FieldType.IsValueType))
                     {
-                        addPropertyToTreeView(fInfo2.GetValue(parent), chain, parentNode, parent, 0, fInfo2);
+                        addPropertyToTreeView(fInfo.GetValue(parent), chain, parentNode, parent, 0, fInfo);
                     }
                 }
                 foreach (PropertyInfo pInfo in parent.GetType().GetProperties())
                 {
-                    PropertyInfo pInfo2 = pInfo;
-                    if (pInfo2.CanRead && !pInfo2.PropertyType.IsAbstract &&
-                        (pInfo2.GetValue(parent, null) is IEnumerable) &&
-                        !(pInfo2.PropertyType.IsValueType))
+                    if (pInfo.CanRead && !pInfo.PropertyType.IsAbstract &&
+                        (pInfo.GetValue(parent, null) is IEnumerable) &&
+                        !(pInfo.PropertyType.IsValueType))
                     {
-                        addPropertyToTreeView(pInfo2.GetValue(parent, null), chain, parentNode, parent, 0, pInfo2);
+                        addPropertyToTreeView(pInfo.GetValue(parent, null), chain, parentNode, parent, 0, pInfo);
                     }
                 }
                 foreach (FieldInfo fInfo in parent.GetType().GetFields(enumerableFlag))
                 {
-                    FieldInfo fInfo2 = fInfo;
-                    if (fInfo2.GetValue(parent) is IEnumerable &&
-                        !(fInfo2.FieldType.IsValueType))
+                    if (fInfo.GetValue(parent) is IEnumerable &&
+                        !(fInfo.FieldType.IsValueType))
                     {
-                        addPropertyToTreeView(fInfo2.GetValue(parent), chain, parentNode, parent, 0, fInfo2);
+                        addPropertyToTreeView(fInfo.GetValue(parent), chain, parentNode, parent, 0, fInfo);
                     }
                 }
             }

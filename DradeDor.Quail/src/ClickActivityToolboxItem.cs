@@ -17,8 +17,7 @@ namespace DradeDor.Quail
         [PermissionSet(SecurityAction.LinkDemand, Name = "FullTrust")]
         protected override IComponent[] CreateComponentsCore(IDesignerHost host)
         { // create an object that represents ClickActivity
-            ClickActivity clickActivity = new ClickActivity();
-            return new IComponent[] { clickActivity };
+            return new IComponent[] { new ClickActivity() };
         }
     }
 }

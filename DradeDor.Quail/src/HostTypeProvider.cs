@@ -55,29 +55,24 @@ namespace DradeDor.Quail
 
         Type ITypeProvider.GetType(string name)
         {
-            Type t = _contained.GetType(name);
-            return t;
+            return _contained.GetType(name);
         }
 
         Type[] ITypeProvider.GetTypes()
         {
-            Type[] ts = _contained.GetTypes();
-            return ts;
+            return _contained.GetTypes();
         }
 
         Assembly ITypeProvider.LocalAssembly
         {
-            get {
-                Assembly a = _contained.LocalAssembly;
-                return a; }
+            get { return _contained.LocalAssembly; }
         }
 
         ICollection<Assembly> ITypeProvider.ReferencedAssemblies
         {
             get
             {
-                ICollection<Assembly> a = _contained.ReferencedAssemblies;
-                return a;
+                return _contained.ReferencedAssemblies;
             }
         }
 
@@ -85,8 +80,7 @@ namespace DradeDor.Quail
         {
             get
             {
-                IDictionary<object, Exception> e = _contained.TypeLoadErrors;
-                return e;
+                return _contained.TypeLoadErrors;
             }
         }
 

@@ -21,7 +21,7 @@ namespace DradeDor.Quail
         /// The base constructor takes the name and attributes from basePropertyDescriptor; only
         /// wrapped is checked for null before both are stored.
         /// </summary>
-        public ReadOnlyPropertyDescriptor(object wrapped, PropertyDescriptor basePropertyDescriptor) : base((MemberDescriptor)basePropertyDescriptor)
+        public ReadOnlyPropertyDescriptor(object wrapped, PropertyDescriptor basePropertyDescriptor) : base(basePropertyDescriptor)
         {
             ArgumentValidation.CheckForNullReference(wrapped, "wrapped");
 

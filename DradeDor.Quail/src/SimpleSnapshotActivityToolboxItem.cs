@@ -24,8 +24,7 @@ namespace DradeDor.Quail
         [PermissionSet(SecurityAction.LinkDemand, Name = "FullTrust")]
         protected override IComponent[] CreateComponentsCore(IDesignerHost host)
         {
-            SimpleSnapshotActivity activity = new SimpleSnapshotActivity();
-            return new IComponent[] { activity };
+            return new IComponent[] { new SimpleSnapshotActivity() };
         }
     }
 }

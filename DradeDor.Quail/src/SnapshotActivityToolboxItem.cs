@@ -20,8 +20,7 @@ namespace DradeDor.Quail
 		[PermissionSet(SecurityAction.LinkDemand, Name = "FullTrust")]
 		protected override IComponent[] CreateComponentsCore(IDesignerHost host)
 		{
-			SnapshotActivity activity = new SnapshotActivity();
-			return new IComponent[] { activity };
+			return new IComponent[] { new SnapshotActivity() };
 		}
 	}
 }

@@ -266,9 +266,7 @@ namespace DradeDor.Quail
 
             internal static string GetString(string key, object[] args)
             {
-                string stringValue = resourceManager.GetString(key, _culture);
-                stringValue = string.Format(stringValue, args);
-                return stringValue;
+                return string.Format(resourceManager.GetString(key, _culture), args);
             }
 
         }

@@ -397,8 +397,7 @@ namespace DradeDor.Quail
                 parameters.ReferencedAssemblies.Add(Path.Combine(Application.StartupPath, "DradeDor.Quail.dll"));
 
                 // create file list
-                object[] files = new object[0];
-                files = sourceCodeCollection.ToArray();
+                object[] files = sourceCodeCollection.ToArray();
                 string[] strFiles = new string[files.Length];
                 Array.Copy(files, 0, strFiles, 0, files.Length);
 
