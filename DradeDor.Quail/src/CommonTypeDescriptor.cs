@@ -221,8 +221,8 @@ namespace DradeDor.Quail
                                 Type currentType = reflectionPropertyInfo.ReflectedType;
                                 while (currentType != typeof(object))
                                 {
-                                    string typeAndMethod = currentType.FullName + "." + reflectionPropertyInfo.Name;
-                                    if (onlyThoseNames.IndexOf(typeAndMethod) > -1)
+                                    string typeAndProperty = currentType.FullName + "." + reflectionPropertyInfo.Name;
+                                    if (onlyThoseNames.IndexOf(typeAndProperty) > -1)
                                     {
                                         props.Add(new ReadOnlyPropertyDescriptor(wrapped, modelPropertyDescriptor));
                                         break;

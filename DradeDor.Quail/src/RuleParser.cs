@@ -27,7 +27,7 @@ namespace DradeDor.Quail
             // Found once per AppDomain; the constructor takes the RuleValidation that parsed
             // expressions are checked against.
             _ctor = ruleParser.GetConstructor(
-                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                _flags,
                 null,
                 new Type[] { typeof(RuleValidation) },
                 null
@@ -56,8 +56,7 @@ namespace DradeDor.Quail
                     statementList.Add(statementString);
             }
             string statementText = String.Join(Environment.NewLine, (string[])statementList.ToArray(typeof(string)));
-            MethodInfo parseCondition = _parser.GetType().GetMethod("ParseCondition",
-                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo parseCondition = _parser.GetType().GetMethod("ParseCondition", _flags);
 
             return (RuleExpressionCondition)parseCondition.Invoke(_parser, new object[] { statementText });
         }
@@ -68,8 +67,7 @@ namespace DradeDor.Quail
         /// </summary>
         public ICollection GetExpressionCompletions(string expressionString)
         {
-            MethodInfo getExpressionCompletions = _parser.GetType().GetMethod("GetExpressionCompletions",
-    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo getExpressionCompletions = _parser.GetType().GetMethod("GetExpressionCompletions", _flags);
 
             return (ICollection)getExpressionCompletions.Invoke(_parser, new object[] { expressionString });
         }
@@ -83,10 +81,9 @@ namespace DradeDor.Quail
                     statementList.Add(statementString);
             }
             string statementText = String.Join(Environment.NewLine, (string[])statementList.ToArray(typeof(string)));
-            MethodInfo parseCondition = _parser.GetType().GetMethod("ParseStatementList",
-                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo parseStatementList = _parser.GetType().GetMethod("ParseStatementList", _flags);
 
-            return (List<RuleAction>)parseCondition.Invoke(_parser, new object[] { statementText });
+            return (List<RuleAction>)parseStatementList.Invoke(_parser, new object[] { statementText });
         }
     }
 }
