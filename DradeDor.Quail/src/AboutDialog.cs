@@ -51,9 +51,9 @@ namespace DradeDor.Quail
             String strCopyRight = string.Empty;
             Attribute attrib;
             Object[] aoAttr = this.GetType().Assembly.GetCustomAttributes(true);
-            for (int nAscList = 0; nAscList < aoAttr.Length; nAscList++)
+            for (int i = 0; i < aoAttr.Length; i++)
             {
-                attrib = (Attribute)aoAttr[nAscList];
+                attrib = (Attribute)aoAttr[i];
                 if (attrib is AssemblyTitleAttribute)
                 {
                     productName = (attrib as AssemblyTitleAttribute).Title;
